@@ -27,6 +27,33 @@ namespace LanroTor
         public bool Checked = false;        // Used for winning combination
 
         #endregion
+        #region Derived
+
+        /// <summary>
+        /// The node the link was drawn to, while the link is not Checked; once a fill or count has
+        /// followed it, no node (-1), so each link is followed once.
+        /// </summary>
+        public int Location
+            {
+            get { return Checked ? -1 : nodeB; }
+            }
+
+        /// <summary>
+        /// The colour whose flag alone is set; Empty for a neutral link, which has all four set.
+        /// </summary>
+        public GameEnums.PlayerColor Color
+            {
+            get
+                {
+                if (bGreen && !bRed && !bBlue && !bYellow) return GameEnums.PlayerColor.Green;
+                if (bRed && !bGreen && !bBlue && !bYellow) return GameEnums.PlayerColor.Red;
+                if (bBlue && !bGreen && !bRed && !bYellow) return GameEnums.PlayerColor.Blue;
+                if (bYellow && !bGreen && !bRed && !bBlue) return GameEnums.PlayerColor.Yellow;
+                return GameEnums.PlayerColor.Empty;
+                }
+            }
+
+        #endregion
         #region Constructor
         /// <summary>
         /// Sets the same false values the field initialisers already give, so a new connection

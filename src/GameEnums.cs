@@ -73,6 +73,34 @@ namespace LanroTor
 
         #endregion
 
+        #region Node Direction
+
+            /// <summary>
+            /// The four ways a link can leave a node; GetConnection draws one with Next(4), so the
+            /// values run 0 to 3.
+            /// </summary>
+            public enum NodeDirection
+            {
+            right,
+            left,
+            top,
+            bottom,
+            };
+
+        #endregion
+
+        #region Connection
+
+            /// <summary>
+            /// BNE marks "no link there yet": List.FindIndex answers -1 when no link matches.
+            /// </summary>
+            public enum Connection
+            {
+            BNE = -1,
+            };
+
+        #endregion
+
         #region Game Player Colors
             /// <summary>
             /// Empty is the last value and marks a board spot with no colour; GameBoard.light

@@ -7,7 +7,7 @@ using XSIXNARuntime;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Net;
-using GameEnums;
+using static LanroTor.GameEnums;
 using Microsoft.Xna.Framework.Storage;
 
 

@@ -626,7 +626,7 @@ namespace LanroTor
                     switch (GameGlobals.players[cx].playercolor)
                     {
                         case GameEnums.PlayerColor.Blue:
-                            lstTmpConnections = nodeConnections.FindAll(item => item.color == GameEnums.PlayerColor.Blue);
+                            lstTmpConnections = nodeConnections.FindAll(item => item.Color == GameEnums.PlayerColor.Blue);
                             // This computes how many nodes the colour still lacks; with four nodes
                             // wanted and one already placed it yields three. The value is not read
                             // later in this method.
@@ -634,17 +634,17 @@ namespace LanroTor
                             
                             break;
                         case GameEnums.PlayerColor.Green:
-                            lstTmpConnections = nodeConnections.FindAll(item => item.color == GameEnums.PlayerColor.Green);
+                            lstTmpConnections = nodeConnections.FindAll(item => item.Color == GameEnums.PlayerColor.Green);
                             nodeindex2 = GameGlobals.players[cx].nNodes - lstTmpConnections.Count;
                             
                             break;
                         case GameEnums.PlayerColor.Red:
-                            lstTmpConnections = nodeConnections.FindAll(item => item.color == GameEnums.PlayerColor.Red);
+                            lstTmpConnections = nodeConnections.FindAll(item => item.Color == GameEnums.PlayerColor.Red);
                             nodeindex2 = GameGlobals.players[cx].nNodes - lstTmpConnections.Count;
                             
                             break;
                         case GameEnums.PlayerColor.Yellow:
-                            lstTmpConnections = nodeConnections.FindAll(item => item.color == GameEnums.PlayerColor.Yellow);
+                            lstTmpConnections = nodeConnections.FindAll(item => item.Color == GameEnums.PlayerColor.Yellow);
                             nodeindex2 = GameGlobals.players[cx].nNodes - lstTmpConnections.Count;
                             
                             break;

@@ -1,7 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using GameEnums;
+using static LanroTor.GameEnums;
 
 
 namespace LanroTor
