@@ -429,8 +429,8 @@ namespace LanroTor
                     else if ((input.CurrentGamePadStates[i].IsButtonDown(Buttons.B) && input.LastGamePadStates[i].IsButtonUp(Buttons.B)) || (i == 0 && ((input.CurrentKeyboardStates[0].IsKeyDown(Keys.Back) && input.LastKeyboardStates[0].IsKeyUp(Keys.Back)) || (input.CurrentKeyboardStates[0].IsKeyDown(Keys.Escape) && input.LastKeyboardStates[0].IsKeyUp(Keys.Escape)))))
                     {
                         // B is in an else-if with A, so A wins when both are pressed in the same
-                        // frame. Escape also matches the Start check below, so one Escape press on
-                        // the start screen runs both handlers.
+                        // frame. On the start screen Escape is B only; the Start check below skips
+                        // it there.
                         if (GameGlobals.currentGameState == GameEnums.GameState.StartScreen)
                         {
                             MessageBoxScreen confirmExitMessageBox = new MessageBoxScreen("Are you sure you want\nto exit the game?", "Yes", "No");
@@ -460,7 +460,7 @@ namespace LanroTor
                     #endregion
 
                     // Start Screen, INTRO, setup players, etc.
-                    if ((input.CurrentGamePadStates[i].IsButtonDown(Buttons.Start) && input.LastGamePadStates[i].IsButtonUp(Buttons.Start)) || ((i == 0 && input.CurrentKeyboardStates[0].IsKeyDown(Keys.Escape) && input.LastKeyboardStates[0].IsKeyUp(Keys.Escape))))
+                    if ((input.CurrentGamePadStates[i].IsButtonDown(Buttons.Start) && input.LastGamePadStates[i].IsButtonUp(Buttons.Start)) || ((i == 0 && input.CurrentKeyboardStates[0].IsKeyDown(Keys.Escape) && input.LastKeyboardStates[0].IsKeyUp(Keys.Escape) && GameGlobals.currentGameState != GameEnums.GameState.StartScreen)))
                     {
                         // Start on the start screen follows the same sign-in and keyboard-fallback
                         // path as A above.
