@@ -110,6 +110,16 @@ namespace Microsoft.Xna.Framework.Input
             }
         }
 
+        /// <summary>True once every queued line has been taken and has run out.</summary>
+        internal static bool Done
+        {
+            get
+            {
+                lock (sync)
+                    return lines.Count == 0 && held.Count == 0 && idleUpdates == 0;
+            }
+        }
+
         /// <summary>Moves on one update: the current line goes on, or the next one starts.</summary>
         internal static void NextUpdate()
         {
