@@ -43,17 +43,10 @@ namespace Microsoft.Xna.Framework
         void Initialize();
     }
 
+    /// <summary>No service is registered: content managers are handed it and ask for none.</summary>
     public class GameServiceContainer : IServiceProvider
     {
-        readonly Dictionary<Type, object> services = new Dictionary<Type, object>();
-
-        public void AddService(Type type, object provider) { services[type] = provider; }
-
-        public object GetService(Type type)
-        {
-            object provider;
-            return services.TryGetValue(type, out provider) ? provider : null;
-        }
+        public object GetService(Type type) { return null; }
     }
 
     /// <summary>Components are initialised as they are added once the game itself is.</summary>
@@ -97,11 +90,8 @@ namespace Microsoft.Xna.Framework
 
     public class GraphicsDeviceManager
     {
-        readonly Game game;
-
         public GraphicsDeviceManager(Game game)
         {
-            this.game = game;
             game.graphicsDeviceManager = this;
             PreferredBackBufferWidth = 800;
             PreferredBackBufferHeight = 600;

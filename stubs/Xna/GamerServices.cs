@@ -5,7 +5,6 @@
 // marketplace does nothing, and the game answers as unpaid (trial) unless a test's own call sets
 // SimulateTrialMode to false. The storage selector completes at once with a connected device.
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Microsoft.Xna.Framework.Graphics;
