@@ -18,46 +18,22 @@ namespace LanroTor
         /// A popup sits on top of other screens, which keep drawing beneath it and are not
         /// covered by it.
         /// </summary>
-        public bool IsPopup
-        {
-            get { return isPopup; }
-            protected set { isPopup = value; }
-        }
-
-        bool isPopup = false;
+        public bool IsPopup { get; protected set; }
 
         /// <summary>
         /// How long the screen takes to transition on when it is activated.
         /// </summary>
-        public TimeSpan TransitionOnTime
-        {
-            get { return transitionOnTime; }
-            protected set { transitionOnTime = value; }
-        }
-
-        TimeSpan transitionOnTime = TimeSpan.Zero;
+        public TimeSpan TransitionOnTime { get; protected set; }
 
         /// <summary>
         /// How long the screen takes to transition off when it is deactivated.
         /// </summary>
-        public TimeSpan TransitionOffTime
-        {
-            get { return transitionOffTime; }
-            protected set { transitionOffTime = value; }
-        }
-
-        TimeSpan transitionOffTime = TimeSpan.Zero;
+        public TimeSpan TransitionOffTime { get; protected set; }
 
         /// <summary>
         /// Runs from 1 (off the screen) to 0 (fully on).
         /// </summary>
-        public float TransitionPosition
-        {
-            get { return transitionPosition; }
-            protected set { transitionPosition = value; }
-        }
-
-        float transitionPosition = 1;
+        public float TransitionPosition { get; protected set; } = 1;
 
         /// <summary>
         /// The alpha for the current transition: 255 when fully on, 0 when fully off.
@@ -67,23 +43,12 @@ namespace LanroTor
             get { return (byte)(255 - TransitionPosition * 255); }
         }
 
-        public ScreenState ScreenState
-        {
-            get { return screenState; }
-            protected set { screenState = value; }
-        }
-
-        ScreenState screenState = ScreenState.TransitionOn;
+        public ScreenState ScreenState { get; protected set; } = ScreenState.TransitionOn;
 
         /// <summary>
         /// Set while the screen transitions off for good; it removes itself once it has gone.
         /// </summary>
-        public bool IsExiting
-        {
-            get { return isExiting; }
-        }
-
-        bool isExiting = false;
+        public bool IsExiting { get; private set; }
 
         /// <summary>
         /// True when the screen has focus and is coming on or fully on, so it may take input.
@@ -93,20 +58,14 @@ namespace LanroTor
             get
             {
                 return !otherScreenHasFocus &&
-                       (screenState == ScreenState.TransitionOn ||
-                        screenState == ScreenState.Active);
+                       (ScreenState == ScreenState.TransitionOn ||
+                        ScreenState == ScreenState.Active);
             }
         }
 
         bool otherScreenHasFocus;
 
-        public ScreenManager ScreenManager
-        {
-            get { return screenManager; }
-            internal set { screenManager = value; }
-        }
-
-        ScreenManager screenManager;
+        public ScreenManager ScreenManager { get; internal set; }
 
         #endregion
 
@@ -129,12 +88,12 @@ namespace LanroTor
         {
             this.otherScreenHasFocus = otherScreenHasFocus;
 
-            if (isExiting)
+            if (IsExiting)
             {
                 // The screen is going away for good: it is removed once the transition ends.
-                screenState = ScreenState.TransitionOff;
+                ScreenState = ScreenState.TransitionOff;
 
-                if (!UpdateTransition(gameTime, transitionOffTime, 1))
+                if (!UpdateTransition(gameTime, TransitionOffTime, 1))
                 {
                     ScreenManager.RemoveScreen(this);
                 }
@@ -142,25 +101,25 @@ namespace LanroTor
             else if (coveredByOtherScreen)
             {
                 // Another screen covers this one: transition off.
-                if (UpdateTransition(gameTime, transitionOffTime, 1))
+                if (UpdateTransition(gameTime, TransitionOffTime, 1))
                 {
-                    screenState = ScreenState.TransitionOff;
+                    ScreenState = ScreenState.TransitionOff;
                 }
                 else
                 {
-                    screenState = ScreenState.Hidden;
+                    ScreenState = ScreenState.Hidden;
                 }
             }
             else
             {
                 // Otherwise transition on and become active.
-                if (UpdateTransition(gameTime, transitionOnTime, -1))
+                if (UpdateTransition(gameTime, TransitionOnTime, -1))
                 {
-                    screenState = ScreenState.TransitionOn;
+                    ScreenState = ScreenState.TransitionOn;
                 }
                 else
                 {
-                    screenState = ScreenState.Active;
+                    ScreenState = ScreenState.Active;
                 }
             }
         }
@@ -179,12 +138,12 @@ namespace LanroTor
                 transitionDelta = (float)(gameTime.ElapsedGameTime.TotalMilliseconds /
                                           time.TotalMilliseconds);
 
-            transitionPosition += transitionDelta * direction;
+            TransitionPosition += transitionDelta * direction;
 
-            if (((direction < 0) && (transitionPosition <= 0)) ||
-                ((direction > 0) && (transitionPosition >= 1)))
+            if (((direction < 0) && (TransitionPosition <= 0)) ||
+                ((direction > 0) && (TransitionPosition >= 1)))
             {
-                transitionPosition = MathHelper.Clamp(transitionPosition, 0, 1);
+                TransitionPosition = MathHelper.Clamp(TransitionPosition, 0, 1);
                 return false;
             }
 
@@ -214,7 +173,7 @@ namespace LanroTor
             }
             else
             {
-                isExiting = true;
+                IsExiting = true;
             }
         }
 

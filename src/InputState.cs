@@ -43,42 +43,22 @@ namespace LanroTor
         /// </summary>
         public bool MenuUp
         {
-            get
-            {
-                return IsNewKeyPress(Keys.Up) ||
-                       IsNewButtonPress(Buttons.DPadUp) ||
-                       IsNewButtonPress(Buttons.LeftThumbstickUp);
-            }
+            get { return IsNewPress(Keys.Up, Buttons.DPadUp, Buttons.LeftThumbstickUp); }
         }
 
         public bool MenuDown
         {
-            get
-            {
-                return IsNewKeyPress(Keys.Down) ||
-                       IsNewButtonPress(Buttons.DPadDown) ||
-                       IsNewButtonPress(Buttons.LeftThumbstickDown);
-            }
+            get { return IsNewPress(Keys.Down, Buttons.DPadDown, Buttons.LeftThumbstickDown); }
         }
 
         public bool MenuLeft
         {
-            get
-            {
-                return IsNewKeyPress(Keys.Left) ||
-                       IsNewButtonPress(Buttons.DPadLeft) ||
-                       IsNewButtonPress(Buttons.LeftThumbstickLeft);
-            }
+            get { return IsNewPress(Keys.Left, Buttons.DPadLeft, Buttons.LeftThumbstickLeft); }
         }
 
         public bool MenuRight
         {
-            get
-            {
-                return IsNewKeyPress(Keys.Right) ||
-                       IsNewButtonPress(Buttons.DPadRight) ||
-                       IsNewButtonPress(Buttons.LeftThumbstickRight);
-            }
+            get { return IsNewPress(Keys.Right, Buttons.DPadRight, Buttons.LeftThumbstickRight); }
         }
 
         /// <summary>
@@ -86,22 +66,12 @@ namespace LanroTor
         /// </summary>
         public bool MenuLeftHold
         {
-            get
-            {
-                return IsKeyDown(Keys.Left) ||
-                       IsButtonDown(Buttons.DPadLeft) ||
-                       IsButtonDown(Buttons.LeftThumbstickLeft);
-            }
+            get { return IsHeld(Keys.Left, Buttons.DPadLeft, Buttons.LeftThumbstickLeft); }
         }
 
         public bool MenuRightHold
         {
-            get
-            {
-                return IsKeyDown(Keys.Right) ||
-                       IsButtonDown(Buttons.DPadRight) ||
-                       IsButtonDown(Buttons.LeftThumbstickRight);
-            }
+            get { return IsHeld(Keys.Right, Buttons.DPadRight, Buttons.LeftThumbstickRight); }
         }
 
         /// <summary>
@@ -180,16 +150,25 @@ namespace LanroTor
             return false;
         }
 
-        bool IsKeyDown(Keys key)
+        /// <summary>
+        /// A new press of the key, or of either button on any pad.
+        /// </summary>
+        bool IsNewPress(Keys key, Buttons dPad, Buttons stick)
         {
-            return CurrentKeyboardStates[0].IsKeyDown(key);
+            return IsNewKeyPress(key) || IsNewButtonPress(dPad) || IsNewButtonPress(stick);
         }
 
-        bool IsButtonDown(Buttons button)
+        /// <summary>
+        /// The key, or either button on any pad, held down now.
+        /// </summary>
+        bool IsHeld(Keys key, Buttons dPad, Buttons stick)
         {
+            if (CurrentKeyboardStates[0].IsKeyDown(key))
+                return true;
+
             for (int i = 0; i < MaxInputs; i++)
             {
-                if (CurrentGamePadStates[i].IsButtonDown(button))
+                if (CurrentGamePadStates[i].IsButtonDown(dPad) || CurrentGamePadStates[i].IsButtonDown(stick))
                     return true;
             }
 
