@@ -179,10 +179,8 @@ namespace LanroTor
                             if (!GameGlobals.players[i].IsBot)
                             {
                                 MusicManager.Play(GameGlobals.soundLost);
-                                // FindIndex returns -1 when no human is left in the list. IsBot is
-                                // not changed here, so this only ends the game when humans are
-                                // already absent.
-                                if (GameGlobals.players.FindIndex(player=>!player.IsBot)==-1)
+                                // The game ends once no human is left in play.
+                                if (GameGlobals.players.FindIndex(player=>!player.IsBot && !player.Eliminated)==-1)
                                 {
                                     GameOver = true;   
                                 }

@@ -145,17 +145,17 @@ namespace LanroTor.Tests
         }
 
         /// <summary>
-        /// Ends an Elimination game: Blue and Yellow are out, Red is on its last strike and the
-        /// board already leans Green, so Red loses this round.
+        /// Ends a game (Easy, Elimination, unless another level is given): Blue and Yellow are
+        /// out, the loser is on its last strike and the board already leans to the winner.
         /// </summary>
-        static void LastRound(GameRun run)
+        static void LastRound(GameRun run, int level = 1, GameEnums.PlayerColor winner = GameEnums.PlayerColor.Green, int loser = 1)
         {
-            run.ToNewGame(1);
+            run.ToNewGame(level);
             GameBoard[,] board = GameRun.Get<GameBoard[,]>(run.Gameplay, "gameboard");
             for (int x = 2; x < 7; x++)
                 for (int y = 0; y < 4; y++)
                 {
-                    board[x, y].light = GameEnums.PlayerColor.Green;
+                    board[x, y].light = winner;
                     board[x, y].greenClick = board[x, y].redClick = board[x, y].blueClick = board[x, y].yellowClick = false;
                 }
             foreach (int seat in new[] { 2, 3 })
@@ -163,14 +163,14 @@ namespace LanroTor.Tests
                 run.Seat(seat).Eliminated = true;
                 run.Seat(seat).done = true;
             }
-            run.Seat(1).Strikes = 3;
+            run.Seat(loser).Strikes = 3;
             run.Seat(0).Score = 20;
             run.ToPlaying();
             run.Play("Enter", "1000");
         }
 
         [Fact]
-        public void Job07_EliminationEndsWithOneSeatLeftAndReturnsToTheTitle()
+        public void Job07_TheGameEndsWithOneSeatOrNoHumanLeftAndReturnsToTheTitle()
         {
             using (GameRun run = new GameRun())
             {
@@ -183,6 +183,14 @@ namespace LanroTor.Tests
                 Assert.All(GameGlobals.players, p => Assert.True(p.IsBot && p.aiDifficulty == GameEnums.AIDifficulty.Easy));
                 Assert.True(GameGlobals.cueMusicMenu.IsPlaying);
                 Assert.False(GameGlobals.cueMusicMain.IsPlaying);
+            }
+            // In Survival the game ends when the last human goes out.
+            using (GameRun run = new GameRun())
+            {
+                LastRound(run, 0, GameEnums.PlayerColor.Red, 0);
+                Assert.Contains("Player 1 Eliminated", run.Screen);
+                run.Play("Enter", "60");
+                Assert.Equal(GameEnums.GameState.StartScreen, GameGlobals.currentGameState);
             }
         }
 

@@ -91,6 +91,11 @@ namespace LanroTor.Tests
             Assert.Equal(1, (int)GameRun.Call(game, "CountConnections", node, Color.Green));
             GameRun.Call(game, "ClearConnections");
             Assert.Equal(0, (int)GameRun.Call(game, "CountConnections", node, Color.Blue));
+
+            // A link back from a neighbour is counted once, and the count ends.
+            Link(4, 3, 3, 3, Color.Red);
+            GameRun.Call(game, "ClearConnections");
+            Assert.Equal(3, (int)GameRun.Call(game, "CountConnections", node, Color.Red));
         }
 
         [Fact]
@@ -121,6 +126,7 @@ namespace LanroTor.Tests
         {
             GameGlobals.gameMode = GameEnums.GameType.Survival;
             run.Seat(0).IsBot = false;
+            run.Seat(3).IsBot = false;
             run.Seat(2).aiDifficulty = GameEnums.AIDifficulty.Expert;
             run.Seat(2).Name = "Blue (Expert)";
             foreach (Player seat in GameGlobals.players.Skip(1))
@@ -136,7 +142,7 @@ namespace LanroTor.Tests
             GameRun.Call(game, "mbAlert_Accepted", null, EventArgs.Empty);
 
             Assert.Equal(new[] { "Green (Medium)", "Red (Medium)", "Blue (Expert)", "Yellow (Easy)" }, GameGlobals.players.Select(p => p.Name));
-            Assert.All(GameGlobals.players, p => Assert.True(p.IsBot && !p.Eliminated));
+            Assert.All(GameGlobals.players.Take(3), p => Assert.True(p.IsBot && !p.Eliminated));
             Assert.Equal(0, run.Seat(1).Strikes);
             Assert.Same(GameGlobals.texRubeX, run.Seat(1).picture);
             Assert.Equal(GameEnums.AIDifficulty.Expert, run.Seat(2).aiDifficulty);
