@@ -237,7 +237,7 @@ namespace LanroTor
             for (int index = 0; index < m.Meshes.Count; index++)
             {
                 mesh = m.Meshes[index];
-                SASData.Model = modelTransform;
+                SASData.Model = transforms[mesh.ParentBone.Index];
                 SASData.ComputeModel();
 
                 for (int j = 0; j < mesh.Effects.Count; j++)

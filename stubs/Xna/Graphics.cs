@@ -229,6 +229,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class ModelBone
     {
+        public int Index { get; internal set; }
         public Matrix Transform { get; set; }
     }
 
@@ -245,6 +246,7 @@ namespace Microsoft.Xna.Framework.Graphics
         public ModelMesh() { Effects = new ModelEffectCollection(); }
 
         public ModelEffectCollection Effects { get; private set; }
+        public ModelBone ParentBone { get; internal set; }
 
         public void Draw() { }
     }
