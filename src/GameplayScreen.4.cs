@@ -97,6 +97,7 @@ namespace LanroTor
 
                     break;
                 case GameEnums.GameState.SetupScreen:
+                case GameEnums.GameState.PauseScreen:
 
                     // The sprite batch of the previous frame may have changed these states, so
                     // they are reset before any 3D model is drawn in this state.
@@ -111,9 +112,7 @@ namespace LanroTor
                     mdlController3.Draw(gameTime);
                     mdlController4.Draw(gameTime);
 
-                    // This branch sits inside the setup case, so the current state here is always
-                    // SetupScreen and the pieces and connections inside it are never drawn from
-                    // this case.
+                    // Paused, the pieces and connections are drawn on the setup layout.
                     if(GameGlobals.currentGameState == GameEnums.GameState.PauseScreen)
                     {
 
@@ -239,10 +238,9 @@ namespace LanroTor
 
                     break;
 
-                // Playing, paused and score-checking states share one layout, so pausing keeps the
-                // board, pieces and player panels visible behind whatever is drawn later.
+                // Playing and score-checking states share one layout, with the board, pieces and
+                // player panels visible behind whatever is drawn later.
                 case GameEnums.GameState.Playing:
-                case GameEnums.GameState.PauseScreen:
                 case GameEnums.GameState.CheckForHighscores:
 
 
