@@ -22,6 +22,7 @@ namespace LanroTor
         {
             // Try and catch used to determine if storage device can be used.
             // If not, device reverts to default
+            StorageContainer container = null;
             try
             {
                 // With no storage device, or one that is disconnected, nothing is read or written
@@ -31,7 +32,7 @@ namespace LanroTor
                     // Any exception from here down, including a file or XML error, is caught
                     // below. The storage device is then set to null, so later loads skip storage
                     // until a device is assigned again.
-                    StorageContainer container = GameGlobals.storageDevice.OpenContainer(GameGlobals.GameName);
+                    container = GameGlobals.storageDevice.OpenContainer(GameGlobals.GameName);
 
                     // Get the path of the save game.
                     string filename = System.IO.Path.Combine(container.Path, GameGlobals.GameHighscoreName);
@@ -124,12 +125,15 @@ namespace LanroTor
 
                         
                     }
-                    // This line is only reached when neither branch threw.
+                    // This line is only reached when neither branch threw; the catch disposes
+                    // the container otherwise.
                     container.Dispose();
                 }
             }
             catch (Exception )
             {
+                if (container != null)
+                    container.Dispose();
 
                 //Set the storage device for the game to null
                 GameGlobals.storageDevice = null;
@@ -425,8 +429,8 @@ namespace LanroTor
                     this.ClearConnections();                    
                     this.ChangeLight(GameGlobals.players[playerIndex].locX, GameGlobals.players[playerIndex].locY, GameGlobals.players[playerIndex].playercolor);
             }
-            else if ((!GameGlobals.players[playerIndex].FirstMove && GameGlobals.players[playerIndex].locTargetX != GameGlobals.players[playerIndex].locX) || 
-                    GameGlobals.players[playerIndex].locTargetY != GameGlobals.players[playerIndex].locY)
+            else if (!GameGlobals.players[playerIndex].FirstMove && (GameGlobals.players[playerIndex].locTargetX != GameGlobals.players[playerIndex].locX || 
+                    GameGlobals.players[playerIndex].locTargetY != GameGlobals.players[playerIndex].locY))
             {                
                 //calulate the amount to move the AI cursor by
                 dx = 0; dy = 0;
@@ -763,8 +767,8 @@ namespace LanroTor
                 if (!(tmpInt == -1))
                 {
                     valNodeCount += 1;
-                    // Checked is set on each counted entry. The FindIndex conditions here do not
-                    // test it.
+                    // Checked is set on each counted entry; its Location is then -1, so the
+                    // FindIndex conditions here no longer match it.
                     nodeConnections[tmpInt].Checked = true;                   
                     valNodeCount = valNodeCount + CountConnections(gameboard[checkx, checky].node, color);
                 }
@@ -850,8 +854,8 @@ namespace LanroTor
                 }
             }
             
-            // The total includes every match found along the recursion, so a connection reached
-            // from two directions is counted once for each time it is found.
+            // The total includes every match found along the recursion; each connection is
+            // counted once, since a Checked one is not found again.
             return valNodeCount;
         }
     }

@@ -578,6 +578,7 @@ namespace LanroTor
         /// </summary>
         private void SaveHighscores()
         {
+            StorageContainer container = null;
             try
             {
                 // The device can be missing or unplugged at any time, so both conditions are
@@ -585,7 +586,7 @@ namespace LanroTor
                 if (GameGlobals.storageDevice != null && GameGlobals.storageDevice.IsConnected)
                 {
                     // Open a storage container.
-                    StorageContainer container = GameGlobals.storageDevice.OpenContainer(GameGlobals.GameName);
+                    container = GameGlobals.storageDevice.OpenContainer(GameGlobals.GameName);
 
                     // Get the path of the save game.
                     string filename = System.IO.Path.Combine(container.Path, GameGlobals.GameHighscoreName);
@@ -628,6 +629,8 @@ namespace LanroTor
             }
             catch (Exception)
             {
+                if (container != null)
+                    container.Dispose();
                 // After any exception the device reference is cleared. A retry from the prompt
                 // then takes the no-device path and shows the prompt again, until a device is
                 // assigned elsewhere.

@@ -143,12 +143,12 @@ namespace LanroTor
                 }
                 else if ((GameGlobals.storageDevice == null || !GameGlobals.storageDevice.IsConnected) && !GameLoadHighscoresRequested)
                 {
-                    GameLoadHighscoresRequested = true;
                     // The selector is not opened while the Guide is already showing. The request
-                    // flag stays set, though, so later presses are ignored until storageResult
-                    // completes.
+                    // flag is set only when it opens; later presses are then ignored until
+                    // storageResult completes.
                     if (!Guide.IsVisible)
                     {
+                        GameLoadHighscoresRequested = true;
                         GameGlobals.storageResult = Guide.BeginShowStorageDeviceSelector(null, null);
                     }
                 }
@@ -213,12 +213,13 @@ namespace LanroTor
         /// </summary>
         private void LoadHighscores()
         {
+            StorageContainer container = null;
             try
             {
                 if (GameGlobals.storageDevice != null && GameGlobals.storageDevice.IsConnected)
                 {
                     // Open a container. 
-                    StorageContainer container = GameGlobals.storageDevice.OpenContainer(GameGlobals.GameName);
+                    container = GameGlobals.storageDevice.OpenContainer(GameGlobals.GameName);
                     // Get the path of the save game. 
                     string filename = Path.Combine(container.Path, GameGlobals.GameHighscoreName);
 
@@ -290,6 +291,8 @@ namespace LanroTor
             }
             catch (Exception)
             {
+                if (container != null)
+                    container.Dispose();
                 //error opening storage device
                 GameGlobals.storageDevice = null;
 
