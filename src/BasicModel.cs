@@ -107,7 +107,7 @@ namespace LanroTor
 
                     // The off-transition ends once the model sits the full 200 units right of its
                     // target, which is when the position has been clamped to 1.
-                    if (Position.X - 200f == this.posTarget.X)
+                    if (Position.X == this.posTarget.X + 200f)
                     {
                         TransitionOff = false;
                     } 
@@ -119,7 +119,7 @@ namespace LanroTor
 
                      // Mirror of the right-hand case: the slide ends once the model sits 200 units
                      // left of its target.
-                     if (Position.X + 200f == this.posTarget.X)
+                     if (Position.X == this.posTarget.X - 200f)
                      {
                          TransitionOff = false;
                      } 

@@ -231,11 +231,11 @@ namespace LanroTor
                     }
 
                     #region Dpad
-                    // Menu "up" fires when the D-pad is released, when the stick goes below -0.1
+                    // Menu "up" fires when the D-pad is released, when the stick goes above 0.1
                     // from exactly 0, or when the Up key is pressed. Any connected slot can move
                     // the menu, so two pads can both step it in the same frame.
                     if ((input.CurrentGamePadStates[i].IsButtonUp(Buttons.DPadUp) && input.LastGamePadStates[i].IsButtonDown(Buttons.DPadUp)) ||
-(input.CurrentGamePadStates[i].ThumbSticks.Left.Y < -0.1f && input.LastGamePadStates[i].ThumbSticks.Left.Y == 0) || 
+(input.CurrentGamePadStates[i].ThumbSticks.Left.Y > 0.1f && input.LastGamePadStates[i].ThumbSticks.Left.Y == 0) || 
 				(i == 0 && input.CurrentKeyboardStates[0].IsKeyDown(Keys.Up) && input.LastKeyboardStates[0].IsKeyUp(Keys.Up)))
                     {
                         // Controller is highlighted over main menu
@@ -261,10 +261,10 @@ namespace LanroTor
                         }
                     }
 
-                    // Menu "down" mirrors the rule above. Stick Y above 0.1 from exactly 0
+                    // Menu "down" mirrors the rule above. Stick Y below -0.1 from exactly 0
                     // increments the index.
                     if ((input.CurrentGamePadStates[i].IsButtonUp(Buttons.DPadDown) && input.LastGamePadStates[i].IsButtonDown(Buttons.DPadDown)) ||
-(input.CurrentGamePadStates[i].ThumbSticks.Left.Y > 0.1f && input.LastGamePadStates[i].ThumbSticks.Left.Y == 0) || 
+(input.CurrentGamePadStates[i].ThumbSticks.Left.Y < -0.1f && input.LastGamePadStates[i].ThumbSticks.Left.Y == 0) || 
 				(i == 0 && input.CurrentKeyboardStates[0].IsKeyDown(Keys.Down) && input.LastKeyboardStates[0].IsKeyUp(Keys.Down)))
                     {
                         // Controller is highlighting over main menu

@@ -192,9 +192,9 @@ namespace LanroTor
 
 
             // The aspect ratio is fixed at 1 whatever the viewport; near plane 10, far plane
-            // 10000.
+            // twice the sphere's size, so the whole sphere lies within it.
             projectionMatrix = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, 1, 10,
-              10000);
+              size * 2);
            
             Vector3 eye = GameGlobals.CameraDefaultPosition;
             // X and Y come from the default camera position, but Z is forced to 100. The view is
