@@ -347,7 +347,7 @@ namespace LanroTor
             // Only fixed pads 0 to 3 are scanned. The first connected pad whose A or Start went
             // from up to down this frame becomes controllingPlayer, and break keeps the lowest
             // index when several press at once. If no press is seen, the previous value is kept.
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < GameGlobals.maxLocalGamers; x++)
                 {
                 if (input.CurrentGamePadStates[x].IsConnected)
                     {

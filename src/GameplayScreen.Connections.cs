@@ -29,9 +29,9 @@ namespace LanroTor
             bool bFound = false;
 
             //find the node on the board and get the x and y
-            for (int x = 0; x < 7; x++)
+            for (int x = 0; x < GameGlobals.GameBoardSizeX; x++)
             {
-                for (int y = 0; y < 7; y++)
+                for (int y = 0; y < GameGlobals.GameBoardSizeY; y++)
                 {
                     if (cnt == t)
                     {
@@ -66,7 +66,7 @@ namespace LanroTor
                             // under its lower node, so each board edge has exactly one key. Going
                             // right, this node is the left end, so the key is (locx, locy,
                             // horizontal). Column 6 has nothing to its right.
-                            if (locx + 1 < 7)
+                            if (locx + 1 < GameGlobals.GameBoardSizeX)
                             {
                                 //if connection doesn't already exists, make a new one
                                 if ((tmpInt = nodeConnections.FindIndex(delegate(Connections c)
@@ -97,7 +97,7 @@ namespace LanroTor
                                     // Nodes sit at -45 + 15 * index, which spans -45 to 45, and a
                                     // link is drawn halfway to its neighbour. Example: locx = 2,
                                     // locy = 3 gives (-7.5, 0).
-                                    tmpConnection.gsprite = new BasicModel(new Vector3(-45 + (locx * 15) + 7.5f, -45 + (locy * 15), 0.0f), "", "");
+                                    tmpConnection.gsprite = new BasicModel(new Vector3(GameGlobals.GameBoardStartX + (locx * GameGlobals.GameBoardPieceGap) + 7.5f, GameGlobals.GameBoardStartY + (locy * GameGlobals.GameBoardPieceGap), 0.0f), "", "");
                                     // Horizontal links are turned 90 degrees. Vertical links are
                                     // drawn unrotated, so the two kinds differ only by this line.
                                     tmpConnection.gsprite.Rotation = MathHelper.ToRadians(90f);
@@ -159,7 +159,7 @@ namespace LanroTor
                                     // (locx - 1) matches the key, so the sprite sits midway
                                     // between the neighbour and this node. Example: locx = 3, locy
                                     // = 0 gives (-7.5, -45).
-                                    tmpConnection.gsprite = new BasicModel(new Vector3(-45 + ((locx - 1) * 15) + 7.5f, -45 + (locy * 15), 0.0f), "", "");
+                                    tmpConnection.gsprite = new BasicModel(new Vector3(GameGlobals.GameBoardStartX + ((locx - 1) * GameGlobals.GameBoardPieceGap) + 7.5f, GameGlobals.GameBoardStartY + (locy * GameGlobals.GameBoardPieceGap), 0.0f), "", "");
                                     tmpConnection.gsprite.Rotation = MathHelper.ToRadians(90f);
                                     tmpConnection.gsprite.modelAsset = mdlConnectorGreen.modelAsset;
 
@@ -185,7 +185,7 @@ namespace LanroTor
                         case (int)GameEnums.NodeDirection.top:
                             // Going up (y + 1), this node is the lower end, so the vertical key is
                             // (locx, locy). Row 6 has nothing above it.
-                            if (locy + 1 < 7)
+                            if (locy + 1 < GameGlobals.GameBoardSizeY)
                             {
                                 //if connection doesn't already exists, make a new one
                                 if ((tmpInt = nodeConnections.FindIndex(delegate(Connections c)
@@ -202,7 +202,7 @@ namespace LanroTor
 
                                     // The offset is on y for a vertical link. Example: locx = 1,
                                     // locy = 4 gives (-30, 22.5).
-                                    tmpConnection.gsprite = new BasicModel(new Vector3(-45 + (locx * 15), -45 + (locy * 15) + 7.5f, 0.0f), "", "");
+                                    tmpConnection.gsprite = new BasicModel(new Vector3(GameGlobals.GameBoardStartX + (locx * GameGlobals.GameBoardPieceGap), GameGlobals.GameBoardStartY + (locy * GameGlobals.GameBoardPieceGap) + 7.5f, 0.0f), "", "");
                                     tmpConnection.gsprite.modelAsset = mdlConnectorGreen.modelAsset;
 
                                     nodeConnections.Add(tmpConnection);
@@ -246,7 +246,7 @@ namespace LanroTor
 
                                     // The sprite is placed from the lower node. Example: locx = 0,
                                     // locy = 1 gives (-45, -37.5).
-                                    tmpConnection.gsprite = new BasicModel(new Vector3(-45 + (locx * 15), -45 + ((locy - 1) * 15) + 7.5f, 0.0f), "", "");
+                                    tmpConnection.gsprite = new BasicModel(new Vector3(GameGlobals.GameBoardStartX + (locx * GameGlobals.GameBoardPieceGap), GameGlobals.GameBoardStartY + ((locy - 1) * GameGlobals.GameBoardPieceGap) + 7.5f, 0.0f), "", "");
                                     tmpConnection.gsprite.modelAsset = mdlConnectorGreen.modelAsset;
 
                                     nodeConnections.Add(tmpConnection);
@@ -282,7 +282,7 @@ namespace LanroTor
                     switch (rnd)
                     {
                         case (int)GameEnums.NodeDirection.right:
-                            if (locx + 1 < 7)
+                            if (locx + 1 < GameGlobals.GameBoardSizeX)
                             {
                                 //if connection doesn't already exists, make a new one
                                 if ((tmpInt = nodeConnections.FindIndex(delegate(Connections c)
@@ -298,7 +298,7 @@ namespace LanroTor
                                     tmpConnection.nodeA = t;
                                     tmpConnection.nodeB = gameboard[locx + 1, locy].node;
 
-                                    tmpConnection.gsprite = new BasicModel(new Vector3(-45 + (locx * 15) + 7.5f, -45 + (locy * 15), 0.0f), "", "");
+                                    tmpConnection.gsprite = new BasicModel(new Vector3(GameGlobals.GameBoardStartX + (locx * GameGlobals.GameBoardPieceGap) + 7.5f, GameGlobals.GameBoardStartY + (locy * GameGlobals.GameBoardPieceGap), 0.0f), "", "");
                                     tmpConnection.gsprite.Rotation = MathHelper.ToRadians(90f);
                                     tmpConnection.gsprite.modelAsset = mdlConnectorRed.modelAsset;
 
@@ -343,7 +343,7 @@ namespace LanroTor
                                     tmpConnection.nodeA = t;
                                     tmpConnection.nodeB = gameboard[locx - 1, locy].node;
 
-                                    tmpConnection.gsprite = new BasicModel(new Vector3(-45 + ((locx - 1) * 15) + 7.5f, -45 + (locy * 15), 0.0f), "", "");
+                                    tmpConnection.gsprite = new BasicModel(new Vector3(GameGlobals.GameBoardStartX + ((locx - 1) * GameGlobals.GameBoardPieceGap) + 7.5f, GameGlobals.GameBoardStartY + (locy * GameGlobals.GameBoardPieceGap), 0.0f), "", "");
                                     tmpConnection.gsprite.Rotation = MathHelper.ToRadians(90f);
                                     tmpConnection.gsprite.modelAsset = mdlConnectorRed.modelAsset;
 
@@ -367,7 +367,7 @@ namespace LanroTor
                             break;
 
                         case (int)GameEnums.NodeDirection.top:
-                            if (locy + 1 < 7)
+                            if (locy + 1 < GameGlobals.GameBoardSizeY)
                             {
                                 //if connection doesn't already exists, make a new one
                                 if ((tmpInt = nodeConnections.FindIndex(delegate(Connections c)
@@ -382,7 +382,7 @@ namespace LanroTor
                                     tmpConnection.nodeA = t;
                                     tmpConnection.nodeB = gameboard[locx, locy + 1].node;
 
-                                    tmpConnection.gsprite = new BasicModel(new Vector3(-45 + (locx * 15), -45 + (locy * 15) + 7.5f, 0.0f), "", "");
+                                    tmpConnection.gsprite = new BasicModel(new Vector3(GameGlobals.GameBoardStartX + (locx * GameGlobals.GameBoardPieceGap), GameGlobals.GameBoardStartY + (locy * GameGlobals.GameBoardPieceGap) + 7.5f, 0.0f), "", "");
                                     tmpConnection.gsprite.modelAsset = mdlConnectorRed.modelAsset;
 
                                     nodeConnections.Add(tmpConnection);
@@ -421,7 +421,7 @@ namespace LanroTor
                                     tmpConnection.nodeA = t;
                                     tmpConnection.nodeB = gameboard[locx, locy - 1].node;
 
-                                    tmpConnection.gsprite = new BasicModel(new Vector3(-45 + (locx * 15), -45 + ((locy - 1) * 15) + 7.5f, 0.0f), "", "");
+                                    tmpConnection.gsprite = new BasicModel(new Vector3(GameGlobals.GameBoardStartX + (locx * GameGlobals.GameBoardPieceGap), GameGlobals.GameBoardStartY + ((locy - 1) * GameGlobals.GameBoardPieceGap) + 7.5f, 0.0f), "", "");
                                     tmpConnection.gsprite.modelAsset = mdlConnectorRed.modelAsset;
 
                                     nodeConnections.Add(tmpConnection);
@@ -454,7 +454,7 @@ namespace LanroTor
                     switch (rnd)
                     {
                         case (int)GameEnums.NodeDirection.right:
-                            if (locx + 1 < 7)
+                            if (locx + 1 < GameGlobals.GameBoardSizeX)
                             {
                                 //if connection doesn't already exists, make a new one
                                 if ((tmpInt = nodeConnections.FindIndex(delegate(Connections c)
@@ -470,7 +470,7 @@ namespace LanroTor
                                     tmpConnection.nodeA = t;
                                     tmpConnection.nodeB = gameboard[locx + 1, locy].node;
 
-                                    tmpConnection.gsprite = new BasicModel(new Vector3(-45 + (locx * 15) + 7.5f, -45 + (locy * 15), 0.0f), "", "");
+                                    tmpConnection.gsprite = new BasicModel(new Vector3(GameGlobals.GameBoardStartX + (locx * GameGlobals.GameBoardPieceGap) + 7.5f, GameGlobals.GameBoardStartY + (locy * GameGlobals.GameBoardPieceGap), 0.0f), "", "");
                                     tmpConnection.gsprite.Rotation = MathHelper.ToRadians(90f);
                                     tmpConnection.gsprite.modelAsset = mdlConnectorBlue.modelAsset;
 
@@ -513,7 +513,7 @@ namespace LanroTor
                                     tmpConnection.nodeA = t;
                                     tmpConnection.nodeB = gameboard[locx - 1, locy].node;
 
-                                    tmpConnection.gsprite = new BasicModel(new Vector3(-45 + ((locx - 1) * 15) + 7.5f, -45 + (locy * 15), 0.0f), "", "");
+                                    tmpConnection.gsprite = new BasicModel(new Vector3(GameGlobals.GameBoardStartX + ((locx - 1) * GameGlobals.GameBoardPieceGap) + 7.5f, GameGlobals.GameBoardStartY + (locy * GameGlobals.GameBoardPieceGap), 0.0f), "", "");
                                     tmpConnection.gsprite.Rotation = MathHelper.ToRadians(90f);
                                     tmpConnection.gsprite.modelAsset = mdlConnectorBlue.modelAsset;
 
@@ -537,7 +537,7 @@ namespace LanroTor
                             break;
 
                         case (int)GameEnums.NodeDirection.top:
-                            if (locy + 1 < 7)
+                            if (locy + 1 < GameGlobals.GameBoardSizeY)
                             {
                                 //if connection doesn't already exists, make a new one
                                 if ((tmpInt = nodeConnections.FindIndex(delegate(Connections c)
@@ -552,7 +552,7 @@ namespace LanroTor
                                     tmpConnection.nodeA = t;
                                     tmpConnection.nodeB = gameboard[locx, locy + 1].node;
 
-                                    tmpConnection.gsprite = new BasicModel(new Vector3(-45 + (locx * 15), -45 + (locy * 15) + 7.5f, 0.0f), "", "");
+                                    tmpConnection.gsprite = new BasicModel(new Vector3(GameGlobals.GameBoardStartX + (locx * GameGlobals.GameBoardPieceGap), GameGlobals.GameBoardStartY + (locy * GameGlobals.GameBoardPieceGap) + 7.5f, 0.0f), "", "");
                                     tmpConnection.gsprite.modelAsset = mdlConnectorBlue.modelAsset;
 
                                     nodeConnections.Add(tmpConnection);
@@ -591,7 +591,7 @@ namespace LanroTor
                                     tmpConnection.nodeA = t;
                                     tmpConnection.nodeB = gameboard[locx, locy - 1].node;
 
-                                    tmpConnection.gsprite = new BasicModel(new Vector3(-45 + (locx * 15), -45 + ((locy - 1) * 15) + 7.5f, 0.0f), "", "");
+                                    tmpConnection.gsprite = new BasicModel(new Vector3(GameGlobals.GameBoardStartX + (locx * GameGlobals.GameBoardPieceGap), GameGlobals.GameBoardStartY + ((locy - 1) * GameGlobals.GameBoardPieceGap) + 7.5f, 0.0f), "", "");
                                     tmpConnection.gsprite.modelAsset = mdlConnectorBlue.modelAsset;
 
                                     nodeConnections.Add(tmpConnection);
@@ -625,7 +625,7 @@ namespace LanroTor
                     switch (rnd)
                     {
                         case (int)GameEnums.NodeDirection.right:
-                            if (locx + 1 < 7)
+                            if (locx + 1 < GameGlobals.GameBoardSizeX)
                             {
                                 //if connection doesn't already exists, make a new one
                                 if ((tmpInt = nodeConnections.FindIndex(delegate(Connections c)
@@ -641,7 +641,7 @@ namespace LanroTor
                                     tmpConnection.nodeA = t;
                                     tmpConnection.nodeB = gameboard[locx + 1, locy].node;
 
-                                    tmpConnection.gsprite = new BasicModel(new Vector3(-45 + (locx * 15) + 7.5f, -45 + (locy * 15), 0.0f), "", "");
+                                    tmpConnection.gsprite = new BasicModel(new Vector3(GameGlobals.GameBoardStartX + (locx * GameGlobals.GameBoardPieceGap) + 7.5f, GameGlobals.GameBoardStartY + (locy * GameGlobals.GameBoardPieceGap), 0.0f), "", "");
                                     tmpConnection.gsprite.Rotation = MathHelper.ToRadians(90f);
                                     tmpConnection.gsprite.modelAsset = mdlConnectorYellow.modelAsset;
 
@@ -684,7 +684,7 @@ namespace LanroTor
                                     tmpConnection.nodeA = t;
                                     tmpConnection.nodeB = gameboard[locx - 1, locy].node;
 
-                                    tmpConnection.gsprite = new BasicModel(new Vector3(-45 + ((locx - 1) * 15) + 7.5f, -45 + (locy * 15), 0.0f), "", "");
+                                    tmpConnection.gsprite = new BasicModel(new Vector3(GameGlobals.GameBoardStartX + ((locx - 1) * GameGlobals.GameBoardPieceGap) + 7.5f, GameGlobals.GameBoardStartY + (locy * GameGlobals.GameBoardPieceGap), 0.0f), "", "");
                                     tmpConnection.gsprite.Rotation = MathHelper.ToRadians(90f);
                                     tmpConnection.gsprite.modelAsset = mdlConnectorYellow.modelAsset;
 
@@ -708,7 +708,7 @@ namespace LanroTor
                             break;
 
                         case (int)GameEnums.NodeDirection.top:
-                            if (locy + 1 < 7)
+                            if (locy + 1 < GameGlobals.GameBoardSizeY)
                             {
                                 //if connection doesn't already exists, make a new one
                                 if ((tmpInt = nodeConnections.FindIndex(delegate(Connections c)
@@ -723,7 +723,7 @@ namespace LanroTor
                                     tmpConnection.nodeA = t;
                                     tmpConnection.nodeB = gameboard[locx, locy + 1].node;
 
-                                    tmpConnection.gsprite = new BasicModel(new Vector3(-45 + (locx * 15), -45 + (locy * 15) + 7.5f, 0.0f), "", "");
+                                    tmpConnection.gsprite = new BasicModel(new Vector3(GameGlobals.GameBoardStartX + (locx * GameGlobals.GameBoardPieceGap), GameGlobals.GameBoardStartY + (locy * GameGlobals.GameBoardPieceGap) + 7.5f, 0.0f), "", "");
                                     tmpConnection.gsprite.modelAsset = mdlConnectorYellow.modelAsset;
 
                                     nodeConnections.Add(tmpConnection);
@@ -762,7 +762,7 @@ namespace LanroTor
                                     tmpConnection.nodeA = t;
                                     tmpConnection.nodeB = gameboard[locx, locy - 1].node;
 
-                                    tmpConnection.gsprite = new BasicModel(new Vector3(-45 + (locx * 15), -45 + ((locy - 1) * 15) + 7.5f, 0.0f), "", "");
+                                    tmpConnection.gsprite = new BasicModel(new Vector3(GameGlobals.GameBoardStartX + (locx * GameGlobals.GameBoardPieceGap), GameGlobals.GameBoardStartY + ((locy - 1) * GameGlobals.GameBoardPieceGap) + 7.5f, 0.0f), "", "");
                                     tmpConnection.gsprite.modelAsset = mdlConnectorYellow.modelAsset;
 
                                     nodeConnections.Add(tmpConnection);

@@ -116,9 +116,9 @@ namespace LanroTor
                     if(GameGlobals.currentGameState == GameEnums.GameState.PauseScreen)
                     {
 
-                        for (int cx = 0; cx < 7; cx++)
+                        for (int cx = 0; cx < GameGlobals.GameBoardSizeX; cx++)
                         {
-                            for (int i = 0; i < 7; i++)
+                            for (int i = 0; i < GameGlobals.GameBoardSizeY; i++)
                             {
                                 gameboard[cx, i].piece.Draw(gameTime);
                             }
@@ -204,8 +204,8 @@ namespace LanroTor
                                 // Buttons are spaced by their own height plus ten pixels; with a
                                 // 50 pixel button the second button starts 60 pixels below the
                                 // first.
-                                posTmpV2.Y += texButton.Height + 10;
-                                posTmpV2b.Y += texButton.Height + 10;
+                                posTmpV2.Y += texButton.Height + GameGlobals.ButtonGap;
+                                posTmpV2b.Y += texButton.Height + GameGlobals.ButtonGap;
                                 
                             }
 
@@ -225,8 +225,8 @@ namespace LanroTor
                                 {
                                     GameGlobals.DrawCenteredText(spriteBatch, Font, GameGlobals.arrPauseMenuItems[i], posTmpV2b, GameGlobals.colorDefaultText);
                                 }
-                                posTmpV2.Y += texButton.Height + 10;
-                                posTmpV2b.Y += texButton.Height + 10;
+                                posTmpV2.Y += texButton.Height + GameGlobals.ButtonGap;
+                                posTmpV2b.Y += texButton.Height + GameGlobals.ButtonGap;
 
                             }
 
@@ -259,9 +259,9 @@ namespace LanroTor
 
                     // All 49 cells of the seven-by-seven board are drawn, empty ones included; the
                     // piece model of each cell decides what appears.
-                    for (int cx = 0; cx < 7; cx++)
+                    for (int cx = 0; cx < GameGlobals.GameBoardSizeX; cx++)
                     {
-                        for (int i = 0; i < 7; i++)
+                        for (int i = 0; i < GameGlobals.GameBoardSizeY; i++)
                         {
                             gameboard[cx, i].piece.Draw(gameTime);
                         }
@@ -546,9 +546,9 @@ namespace LanroTor
             // Clearing removes every connection of every colour, so the connections must be
             // rebuilt before the next round is played.
             nodeConnections.Clear();
-            for (int cx = 0; cx < 7; cx++)
+            for (int cx = 0; cx < GameGlobals.GameBoardSizeX; cx++)
             {
-                for (int ix = 0; ix < 7; ix++)
+                for (int ix = 0; ix < GameGlobals.GameBoardSizeY; ix++)
                 {
                     // Every cell is made clickable for all four colours again and shown with the
                     // plain light model, so nothing from the last layout carries over.

@@ -36,7 +36,7 @@ namespace LanroTor
             {
                 // Each pass handles one of the four gamepad slots, and slot i also indexes
                 // selectedIndex and GameGlobals.players. Slot 0 also reads the keyboard.
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < GameGlobals.maxLocalGamers; i++)
                 {
                     // When a pad is unplugged its slot is marked -1. Slot 0 keeps its index if the
                     // player already chose the keyboard, so the keyboard player stays listed.
@@ -181,9 +181,7 @@ namespace LanroTor
                             if (GameGlobals.players[i].cursorX > 1.0f)
                             {
                                 GameGlobals.players[i].cursorX = 0;
-                                // 7 is the board width. Changing the grid size means changing this
-                                // bound and the one below as well.
-                                if (GameGlobals.players[i].locX + 1 < 7)
+                                if (GameGlobals.players[i].locX + 1 < GameGlobals.GameBoardSizeX)
                                 {
                                     GameGlobals.players[i].locX++;
                                 }
@@ -204,7 +202,7 @@ namespace LanroTor
                             if (GameGlobals.players[i].cursorY > 1.0f)
                             {
                                 GameGlobals.players[i].cursorY = 0;
-                                if (GameGlobals.players[i].locY + 1 < 7)
+                                if (GameGlobals.players[i].locY + 1 < GameGlobals.GameBoardSizeY)
                                 {
                                     GameGlobals.players[i].locY++;
                                 }
@@ -311,7 +309,7 @@ namespace LanroTor
                             if (Gamer.SignedInGamers.Count == 0 || !PlayerSignedIn(((PlayerIndex)i)))
                             {
                                 // Device is not signed in
-                                Guide.ShowSignIn(4, false);
+                                Guide.ShowSignIn(GameGlobals.maxLocalGamers, false);
                             }
                             else
                             {
@@ -471,7 +469,7 @@ namespace LanroTor
                             if (Gamer.SignedInGamers.Count == 0 || !PlayerSignedIn(((PlayerIndex)i)))
                             {
                                 // Device is not signed in
-                                Guide.ShowSignIn(4, false);
+                                Guide.ShowSignIn(GameGlobals.maxLocalGamers, false);
                             }
                             else
                             {
@@ -518,7 +516,7 @@ namespace LanroTor
                                 if (Gamer.SignedInGamers.Count == 0 || !PlayerSignedIn(((PlayerIndex)i)))
                                 {
                                     // Device is not signed in
-                                    Guide.ShowSignIn(4, false);
+                                    Guide.ShowSignIn(GameGlobals.maxLocalGamers, false);
                                 }
                                 else
                                 {

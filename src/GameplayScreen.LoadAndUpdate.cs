@@ -86,8 +86,8 @@ namespace LanroTor
             // This centres the texture on a 1280x720 screen with its centre at (640, 360). A
             // 400-pixel-wide texture starts at x = 440. The press-start prompt sits 60 pixels
             // above its bottom edge.
-            posTitleScreen = new Vector2(640 - texTitleScreen.Width / 2, 360 - texTitleScreen.Height / 2);
-            posPressStart = new Vector2(640, posTitleScreen.Y + texTitleScreen.Height - 60);
+            posTitleScreen = new Vector2(posCenterScreen.X - texTitleScreen.Width / 2, posCenterScreen.Y - texTitleScreen.Height / 2);
+            posPressStart = new Vector2(posCenterScreen.X, posTitleScreen.Y + texTitleScreen.Height - 60);
 
             texButton = content.Load<Texture2D>("Textures/Buttons/menubutton");
             texButtonA = content.Load<Texture2D>("Textures/Buttons/buttonA");
@@ -97,8 +97,8 @@ namespace LanroTor
 
             // The menu grows upward from the screen centre by (n-1) button heights plus 10-pixel
             // gaps. With 3 items of height 50, y = 360 - 25 - 100 - 20 = 215.
-            posMenuButtonStart = new Vector2(640 - texButton.Width / 2, 360 - texButton.Height / 2 - texButton.Height * (GameGlobals.arrMainMenuItems.Length - 1) - 10 * (GameGlobals.arrMainMenuItems.Length - 1));
-            posPauseButtonStart = new Vector2(640 - texButton.Width / 2, 360 - texButton.Height / 2 - texButton.Height * (GameGlobals.arrPauseMenuItems.Length - 1) - 10 * (GameGlobals.arrPauseMenuItems.Length - 1));
+            posMenuButtonStart = new Vector2(posCenterScreen.X - texButton.Width / 2, posCenterScreen.Y - texButton.Height / 2 - texButton.Height * (GameGlobals.arrMainMenuItems.Length - 1) - GameGlobals.ButtonGap * (GameGlobals.arrMainMenuItems.Length - 1));
+            posPauseButtonStart = new Vector2(posCenterScreen.X - texButton.Width / 2, posCenterScreen.Y - texButton.Height / 2 - texButton.Height * (GameGlobals.arrPauseMenuItems.Length - 1) - GameGlobals.ButtonGap * (GameGlobals.arrPauseMenuItems.Length - 1));
 
             GameGlobals.texCircX = content.Load<Texture2D>("Textures/CircX");
             GameGlobals.texCrayX = content.Load<Texture2D>("Textures/CrayX");
@@ -263,14 +263,14 @@ namespace LanroTor
 
             // Lay out the 7x7 board of nodes.
             int nodeIndex = 0;
-            for (int row = 0; row < 7; row++)
+            for (int row = 0; row < GameGlobals.GameBoardSizeX; row++)
             {
-                for (int col = 0; col < 7; col++)
+                for (int col = 0; col < GameGlobals.GameBoardSizeY; col++)
                 {
                     // Nodes sit 15 units apart and are centred on the origin. Row and column 0 map
                     // to -45 and 6 maps to 45. nodeIndex counts row by row, so [2,3] gets 2*7+3 =
                     // 17, and the indices run from 0 to 48.
-                    gameboard[row, col] = new GameBoard(-45f + 15f * row, -45f + 15f * col, nodeIndex);
+                    gameboard[row, col] = new GameBoard(GameGlobals.GameBoardStartX + GameGlobals.GameBoardPieceGap * row, GameGlobals.GameBoardStartY + GameGlobals.GameBoardPieceGap * col, nodeIndex);
                     gameboard[row, col].piece = new BasicModel(gameboard[row, col].position, "", "");
                     gameboard[row, col].piece.modelAsset = mdlLight.modelAsset;
                     nodeIndex++;
@@ -366,7 +366,7 @@ namespace LanroTor
             // local and 4 total gamers.
             if (Gamer.SignedInGamers.Count > 0 && GameGlobals.networkSession == null)
             {
-                GameGlobals.networkSession = NetworkSession.Create(NetworkSessionType.SystemLink, 4, 4);
+                GameGlobals.networkSession = NetworkSession.Create(NetworkSessionType.SystemLink, GameGlobals.maxLocalGamers, 4);
                 GameGlobals.networkSession.AllowHostMigration = true;
                 GameGlobals.networkSession.AllowJoinInProgress = true;
 

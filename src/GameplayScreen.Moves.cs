@@ -174,7 +174,7 @@ namespace LanroTor
                     checkx = x + 1; checky = y;
 
                     //check to see if the puzzle piece isn't piece 6
-                    if (checkx < 7)
+                    if (checkx < GameGlobals.GameBoardSizeX)
                     {                        
                         // FindIndex runs the lambda immediately, so the lambda sees the current
                         // checkx and checky even though they change afterwards. tmpInt is a shared
@@ -203,7 +203,7 @@ namespace LanroTor
 
                     // checkx is reset to x before the vertical checks.
                     checkx = x; checky = y + 1;
-                    if (checky < 7)
+                    if (checky < GameGlobals.GameBoardSizeY)
                     {
                         tmpInt = nodeConnections.FindIndex(n => n.Location == gameboard[checkx, checky].node); 
                         if (!(tmpInt == -1))
@@ -234,7 +234,7 @@ namespace LanroTor
                     gameboard[x, y].yellowClick = false;
                     gameboard[x, y].piece.modelAsset = mdlLightBlue.modelAsset;
                     checkx = x + 1; checky = y;
-                    if (checkx < 7)
+                    if (checkx < GameGlobals.GameBoardSizeX)
                     {                       
                         tmpInt = nodeConnections.FindIndex(n => n.Location == gameboard[checkx, checky].node); 
                         if (!(tmpInt == -1))
@@ -256,7 +256,7 @@ namespace LanroTor
                     }
 
                     checkx = x; checky = y + 1;
-                    if (checky < 7)
+                    if (checky < GameGlobals.GameBoardSizeY)
                     {
                        tmpInt = nodeConnections.FindIndex(n => n.Location == gameboard[checkx, checky].node); 
                         if (!(tmpInt == -1))
@@ -286,7 +286,7 @@ namespace LanroTor
                     gameboard[x, y].yellowClick = false;
                     gameboard[x, y].piece.modelAsset = mdlLightRed.modelAsset;
                     checkx = x + 1; checky = y;
-                    if (checkx < 7)
+                    if (checkx < GameGlobals.GameBoardSizeX)
                     {                        
                         tmpInt = nodeConnections.FindIndex(n => n.Location == gameboard[checkx, checky].node); 
                         if (!(tmpInt == -1))
@@ -308,7 +308,7 @@ namespace LanroTor
                     }
 
                     checkx = x; checky = y + 1;
-                    if (checky < 7)
+                    if (checky < GameGlobals.GameBoardSizeY)
                     {                        
                         tmpInt = nodeConnections.FindIndex(n => n.Location == gameboard[checkx, checky].node); 
                         if (!(tmpInt == -1))
@@ -340,7 +340,7 @@ namespace LanroTor
                     gameboard[x, y].yellowClick = false;
                     gameboard[x, y].piece.modelAsset = mdlLightYellow.modelAsset;
                     checkx = x + 1; checky = y;
-                    if (checkx < 7)
+                    if (checkx < GameGlobals.GameBoardSizeX)
                     {                       
                         tmpInt = nodeConnections.FindIndex(n => n.Location == gameboard[checkx, checky].node); 
                         if (!(tmpInt == -1))
@@ -362,7 +362,7 @@ namespace LanroTor
                     }
 
                     checkx = x; checky = y + 1;
-                    if (checky < 7)
+                    if (checky < GameGlobals.GameBoardSizeY)
                     {                        
                         tmpInt = nodeConnections.FindIndex(n => n.Location == gameboard[checkx, checky].node); 
                         if (!(tmpInt == -1))
@@ -472,7 +472,7 @@ namespace LanroTor
                     GameGlobals.players[playerIndex].cursorX = 0;
                     // locX is kept within 0 to 6. At the edge the progress is reset but the cell
                     // does not change.
-                    if (GameGlobals.players[playerIndex].locX + 1 < 7)
+                    if (GameGlobals.players[playerIndex].locX + 1 < GameGlobals.GameBoardSizeX)
                     {
                         GameGlobals.players[playerIndex].locX++;
                     }
@@ -491,7 +491,7 @@ namespace LanroTor
                 if (GameGlobals.players[playerIndex].cursorY > 1f)
                 {
                     GameGlobals.players[playerIndex].cursorY = 0;
-                    if (GameGlobals.players[playerIndex].locY + 1 < 7)
+                    if (GameGlobals.players[playerIndex].locY + 1 < GameGlobals.GameBoardSizeY)
                     {
                         GameGlobals.players[playerIndex].locY++;
                     }
@@ -629,9 +629,9 @@ namespace LanroTor
                     // Columns are scanned by x. The inner loop does not stop on a hit, so the
                     // target becomes the last clickable j in the first column that has one. If no
                     // cell on the board is clickable, the target is left unchanged.
-                    for (int i = 0; i < 7; i++)
+                    for (int i = 0; i < GameGlobals.GameBoardSizeX; i++)
                     {
-                        for (int j = 0; j < 7; j++)
+                        for (int j = 0; j < GameGlobals.GameBoardSizeY; j++)
                         {
                             switch (GameGlobals.players[playerIndex].playercolor)
                             {
@@ -700,9 +700,9 @@ namespace LanroTor
             int counter = 0;
             Point tmpPoint = new Point(0, 0);
             bool foundloc = false;
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < GameGlobals.GameBoardSizeX; i++)
             {
-                for (int j = 0; j < 7; j++)
+                for (int j = 0; j < GameGlobals.GameBoardSizeY; j++)
                 {                    
                     if (counter == node)
                     {
@@ -743,7 +743,7 @@ namespace LanroTor
 
             valNodeCount = 0;
             checkx = locx + 1; checky = locy;
-            if (checkx < 7)
+            if (checkx < GameGlobals.GameBoardSizeX)
             {
                 switch (color)
                 {
@@ -803,7 +803,7 @@ namespace LanroTor
 
             // checkx is reset to locx before the vertical checks.
             checkx = locx; checky = locy + 1;
-            if (checky < 7)
+            if (checky < GameGlobals.GameBoardSizeY)
             {
                 switch (color)
                 {

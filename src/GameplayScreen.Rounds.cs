@@ -24,9 +24,9 @@ namespace LanroTor
         {
             //Check for open spots on the board
             bool boolOpens = false;
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < GameGlobals.GameBoardSizeY; i++)
             {
-                for (int j = 0; j < 7; j++)
+                for (int j = 0; j < GameGlobals.GameBoardSizeX; j++)
                 {
                     if (gameboard[j, i].light == GameEnums.PlayerColor.Empty)
                     {
@@ -88,9 +88,9 @@ namespace LanroTor
                 GameGlobals.players[i].pieceCount = 0;
             }
 
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < GameGlobals.GameBoardSizeY; i++)
             {
-                for (int j = 0; j < 7; j++)
+                for (int j = 0; j < GameGlobals.GameBoardSizeX; j++)
                 {
                     // The board colour is mapped to a fixed player slot: Green 0, Red 1, Blue 2,
                     // Yellow 3. This needs at least four entries in players whenever those colours

@@ -40,7 +40,7 @@ namespace LanroTor
         /// <summary>
         /// Camera sits 300 units out along the positive Z axis, looking back at the board.
         /// </summary>
-        Vector3 cameraPosition = new Vector3(0, 0, 300);
+        Vector3 cameraPosition = new Vector3(0, 0, GameGlobals.CameraHeight);
 
         Viewport mainViewport;
 
@@ -76,14 +76,14 @@ namespace LanroTor
         /// <summary>
         /// One selection index per player, for the four players of the game.
         /// </summary>
-        int[] selectedIndex=new int[4];
+        int[] selectedIndex=new int[GameGlobals.maxLocalGamers];
 
         bool UsingKeyboard = false;
  
         /// <summary>
         /// Board of 7 by 7 pieces; the 49 in nPieces must stay equal to its width times its height.
         /// </summary>
-        GameBoard [,] gameboard = new GameBoard[7, 7];
+        GameBoard [,] gameboard = new GameBoard[GameGlobals.GameBoardSizeX, GameGlobals.GameBoardSizeY];
         /// <summary>
         /// One slot for every ordered pair of the 49 board pieces, so a piece index here runs from
         /// 0 to 48.

@@ -219,7 +219,7 @@ namespace LanroTor
                 Vector2 textPosition = (viewportSize - textSize) / 2;
 
                 // Make sure the text will not overlap the safe area.
-                textPosition.Y = viewport.Height -  (72) - font.LineSpacing ;
+                textPosition.Y = viewport.Height - GameGlobals.safezoneY - font.LineSpacing ;
 
                 // The indicator sits half a frame (80 / 2 = 40 px) right of the text and 40 px
                 // above it.

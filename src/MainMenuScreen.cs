@@ -374,7 +374,7 @@ namespace LanroTor
             // instead of starting.
             if (Gamer.SignedInGamers.Count == 0 || !PlayerSignedIn(controllingPlayer))
             {
-                Guide.ShowSignIn(4, false);
+                Guide.ShowSignIn(GameGlobals.maxLocalGamers, false);
             }
                 
             else if (GameGlobals.players[(int)controllingPlayer].IsBot)
@@ -468,7 +468,7 @@ namespace LanroTor
         {
             // Scans all four pads. A or Start only chooses the controlling player, while releasing
             // X toggles that seat between human and bot.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameGlobals.maxLocalGamers; i++)
             {
                 // A or Start makes this pad the controlling one
                 if ((input.CurrentGamePadStates[i].IsConnected && input.CurrentGamePadStates[i].IsButtonDown(Buttons.A) && input.LastGamePadStates[i].IsButtonUp(Buttons.A))
@@ -509,7 +509,7 @@ namespace LanroTor
                     {
                         if (Gamer.SignedInGamers.Count == 0 || !PlayerSignedIn(controllingPlayer))
                         {
-                            Guide.ShowSignIn(4, false);
+                            Guide.ShowSignIn(GameGlobals.maxLocalGamers, false);
                         }
                         else
                         {

@@ -233,7 +233,7 @@ namespace LanroTor
                 entry.Draw(this, position, isSelected, gameTime);
                 // Buttons are stacked with a 10 pixel gap. Example: a 50 pixel button puts the
                 // rows 60 pixels apart, starting 20 pixels below the board's top.
-                pos.Y = pos.Y + (texButton.Height + 10);
+                pos.Y = pos.Y + (texButton.Height + GameGlobals.ButtonGap);
             }
 
             if (showY)
