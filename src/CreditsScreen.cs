@@ -59,8 +59,7 @@ namespace LanroTor
                 this.ScreenManager.GraphicsDevice.Viewport.Height / 2 - bgTexture.Height / 2);
 
 
-            int measureForString = 0;
-            measureForString = (int)fontSmall.MeasureString("Close").X;
+            int measureForString = (int)fontSmall.MeasureString("Close").X;
             // A 30x30 button placed 60 px plus the width of "Close" in from the right edge and 64
             // px up from the bottom. With the example above and a 50 px wide "Close": x = 340 +
             // 600 - 60 - 50 = 830, y = 160 + 400 - 64 = 496.
@@ -107,7 +106,6 @@ namespace LanroTor
 
             // Center the message text in the viewport.
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-            Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
 
             // X is the viewport centre; Y starts 40 px below the background's top edge plus half a
             // line.

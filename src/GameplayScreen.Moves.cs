@@ -52,7 +52,6 @@ namespace LanroTor
                             // The serializer must be built for the same type that the write branch
                             // serialises, or a file saved by this game will not load back.
                             XmlSerializer s = new XmlSerializer(typeof(Highscores));
-                            objHighscores = new Highscores();
                             objHighscores = (Highscores)s.Deserialize(f);
 
                             // A stored list replaces the in-memory one only when it is non-null
@@ -735,13 +734,11 @@ namespace LanroTor
             int valNodeCount = 0;
             int locx = 0; int locy = 0;
             int checkx = 0; int checky = 0;
-            Point tmpPoint = new Point(0, 0);
             // The node number is turned into grid coordinates. The recursive calls pass
             // gameboard[..].node, which is assumed to use the same numbering.
-            tmpPoint = GetCoordinates(node);
+            Point tmpPoint = GetCoordinates(node);
             locx = tmpPoint.X; locy = tmpPoint.Y;
 
-            valNodeCount = 0;
             checkx = locx + 1; checky = locy;
             if (checkx < GameGlobals.GameBoardSizeX)
             {

@@ -137,8 +137,7 @@ namespace LanroTor
             bgRect = new Rectangle(0, 0, 700, 440);
 
             posBackground = new Vector2(this.ScreenManager.GraphicsDevice.Viewport.Width / 2 - bgTexture.Width / 2, this.ScreenManager.GraphicsDevice.Viewport.Height / 2 - bgTexture.Height / 2);
-            int extraW = 0;
-            extraW = (int)fontSmall.MeasureString("Close").X;
+            int extraW = (int)fontSmall.MeasureString("Close").X;
             // Places the B button and the "Close" label inside the background's bottom-right
             // corner, measuring the label first so the pair fits.
             rectBButton = new Rectangle((int)posBackground.X + bgTexture.Width - 72 - extraW, (int)posBackground.Y + bgTexture.Height - 58, 30, 30);
@@ -243,9 +242,7 @@ namespace LanroTor
                         using (FileStream stream = System.IO.File.Open(filename, FileMode.OpenOrCreate, FileAccess.Read))
                         {
                             XmlSerializer serializer = new XmlSerializer(typeof(Highscores));
-                            Highscores data;
-
-                            data = (Highscores)serializer.Deserialize(stream);
+                            Highscores data = (Highscores)serializer.Deserialize(stream);
 
                             if (data.highscores != null && data.highscores.Count > 0)
                             {
@@ -327,7 +324,6 @@ namespace LanroTor
             bgRect.X = (viewport.Width - bgRect.Width) / 2;
             bgRect.Y = (viewport.Height - bgRect.Height) / 2;
 
-            Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
 
             Vector2 titleSize = font.MeasureString(title);
             Vector2 titlePosition = new Vector2((viewport.Width - titleSize.X) / 2, bgRect.Y + 16);

@@ -41,7 +41,6 @@ namespace LanroTor
         GraphicsDevice graphicsDevice;
         GameTime loadStartTime;
 
-        TimeSpan loadAnimationTimer = TimeSpan.Zero;
         Texture2D texLoadingAnimation = null;
         /// <summary>
         /// The strip holds 80x80 frames side by side along X, so frame N starts at X = N * 80
@@ -229,10 +228,6 @@ namespace LanroTor
                 // with Color.White, so it does not fade.
                 Color progressColor = new Color(255, 255, 255, TransitionAlpha);
 
-                loadAnimationTimer += gameTime.ElapsedGameTime;
-
-                // loop time through 0-9.
-                int too = (int)(loadAnimationTimer.TotalSeconds * 5f) % 10;
                 // During the load the main thread is blocked inside Update, so advancing the frame
                 // here keeps the worker's animation moving.
                 TimeCount++;

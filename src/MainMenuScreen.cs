@@ -231,8 +231,7 @@ namespace LanroTor
                         {
                             // Read the data from the file. 
                             XmlSerializer xmlhighscores = new XmlSerializer(typeof(Highscores));
-                            Highscores deserializedhighscores = new Highscores();
-                            deserializedhighscores = (Highscores)xmlhighscores.Deserialize(stream);
+                            Highscores deserializedhighscores = (Highscores)xmlhighscores.Deserialize(stream);
 
                             // Only lists that are non-null and non-empty replace the globals. An
                             // empty or missing list in the file leaves the in-memory list as it

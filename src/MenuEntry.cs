@@ -93,7 +93,6 @@ namespace LanroTor
             SpriteBatch spriteBatch = screenManager.SpriteBatch;
             SpriteFont font = screenManager.Font;
         
-            Vector2 origin = new Vector2(0, font.LineSpacing / 2);
 
             GameGlobals.DrawCenteredText(spriteBatch, font, text, position, color);
 

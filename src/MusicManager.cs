@@ -80,7 +80,6 @@ namespace LanroTor
         /// <param name="name">Name of sound effect to play</param>
         public static Cue PlayWithCutoff(string name)
         {
-            Cue cue = null;
             if (noteCue != null)
             {
                 // Stopped at once rather than faded, so the new note replaces the old one without
@@ -88,7 +87,7 @@ namespace LanroTor
                 noteCue.Stop(AudioStopOptions.Immediate);
             }
 
-            return cue = Play(name);
+            return Play(name);
         }
 
         public static void Stop(Cue cue)

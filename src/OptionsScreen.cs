@@ -210,8 +210,7 @@ namespace LanroTor
             adjustRect.Y = (int)effectsPos.Y;
             spriteBatch.Draw(adjustTexture, adjustRect, adjDrawColor2);
 
-            int extraW = 0;
-            extraW = (int)ScreenManager.Font.MeasureString("Back").X;
+            int extraW = (int)ScreenManager.Font.MeasureString("Back").X;
             // Places the 30 by 30 B button so that it and the "Back" label end hPad from the right
             // edge, measuring the label first to leave room for it.
             Rectangle backbuttonRect = new Rectangle(backgroundRect.X + backgroundRect.Width - hPad - extraW, backgroundRect.Y + backgroundRect.Height - hPad, 30, 30);
