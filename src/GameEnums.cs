@@ -31,7 +31,7 @@ namespace LanroTor
 
             #endregion
 
-        #region Game AIDifficlty
+        #region Game AIDifficulty
 
             /// <summary>
             /// There is no Survival value here; Survival setup gives bots Easy instead.
@@ -46,7 +46,7 @@ namespace LanroTor
 
         #endregion
 
-        #region Game Difficlty
+        #region Game Difficulty
 
             /// <summary>
             /// The numbers do not line up with AIDifficulty: Easy is 1 here but 0 there, so casting

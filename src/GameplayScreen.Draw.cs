@@ -288,7 +288,7 @@ namespace LanroTor
                         posTmpV2.Y = GameGlobals.players[(int)Controllers.player1].recPlayerInfoBackground.Y + texBackground.Height / 2;
                         // One light is drawn per chip still held, each advanced by the light width
                         // plus two pixels; a player with three chips shows three lights in a row.
-                        for (int i = 0; i < GameGlobals.players[(int)Controllers.player1].currentNum; i++)
+                        for (int i = 0; i < GameGlobals.players[(int)Controllers.player1].chipsLeft; i++)
                         {
                             spriteBatch.Draw(texLightGreen, posTmpV2, Color.White);
                             // The step uses the green light's width for all four players, so the
@@ -309,7 +309,7 @@ namespace LanroTor
 
                         // A player with no chips left shows the waiting animation frame and the
                         // word waiting in the info area instead of any lights.
-                        if (GameGlobals.players[(int)Controllers.player1].currentNum == 0)
+                        if (GameGlobals.players[(int)Controllers.player1].chipsLeft == 0)
                         {
                             spriteBatch.Draw(texWaitingAnimation,GameGlobals.players[(int)Controllers.player1].posPlayerInfoStart,GameGlobals.players[(int)Controllers.player1].frameRectangle ,Color.White);
                             spriteBatch.DrawString(fontInfo,"waiting",GameGlobals.players[(int)Controllers.player1].posPlayerInfoText,GameGlobals.colorDefaultSelectedText);
@@ -324,7 +324,7 @@ namespace LanroTor
                         spriteBatch.Draw(texBackground, GameGlobals.players[(int)Controllers.player2].recPlayerInfoBackground, GameGlobals.colorBackground);
                         posTmpV2.X = GameGlobals.players[(int)Controllers.player2].recPlayerInfoBackground.X ;
                         posTmpV2.Y = GameGlobals.players[(int)Controllers.player2].recPlayerInfoBackground.Y + texBackground.Height / 2;
-                        for (int i = 0; i < GameGlobals.players[(int)Controllers.player2].currentNum; i++)
+                        for (int i = 0; i < GameGlobals.players[(int)Controllers.player2].chipsLeft; i++)
                         {
                             spriteBatch.Draw(texLightRed, posTmpV2, Color.White);
                             posTmpV2.X += (texLightGreen.Width + 2);
@@ -338,7 +338,7 @@ namespace LanroTor
                         }
                         spriteBatch.Draw(texScoreBox, GameGlobals.players[(int)Controllers.player2].posPlayerScore,Color.White);
                         GameGlobals.DrawCenteredText(spriteBatch, fontInfo, GameGlobals.players[(int)Controllers.player2].Score.ToString(), GameGlobals.players[(int)Controllers.player2].posPlayerScoreText, GameGlobals.players[(int)Controllers.player2].colorPlayer);
-                        if (GameGlobals.players[(int)Controllers.player2].currentNum == 0)
+                        if (GameGlobals.players[(int)Controllers.player2].chipsLeft == 0)
                         {
                             spriteBatch.Draw(texWaitingAnimation, GameGlobals.players[(int)Controllers.player2].posPlayerInfoStart,GameGlobals.players[(int)Controllers.player2].frameRectangle, Color.White);
                             spriteBatch.DrawString(fontInfo, "waiting", GameGlobals.players[(int)Controllers.player2].posPlayerInfoText, GameGlobals.colorDefaultSelectedText);
@@ -353,7 +353,7 @@ namespace LanroTor
                         spriteBatch.Draw(texBackground, GameGlobals.players[(int)Controllers.player3].recPlayerInfoBackground, GameGlobals.colorBackground);
                         posTmpV2.X = GameGlobals.players[(int)Controllers.player3].recPlayerInfoBackground.X;
                         posTmpV2.Y = GameGlobals.players[(int)Controllers.player3].recPlayerInfoBackground.Y + texBackground.Height / 2;
-                        for (int i = 0; i < GameGlobals.players[(int)Controllers.player3].currentNum; i++)
+                        for (int i = 0; i < GameGlobals.players[(int)Controllers.player3].chipsLeft; i++)
                         {
                             spriteBatch.Draw(texLightBlue, posTmpV2, Color.White);
                             posTmpV2.X += (texLightGreen.Width + 2);
@@ -368,7 +368,7 @@ namespace LanroTor
 
                         spriteBatch.Draw(texScoreBox, GameGlobals.players[(int)Controllers.player3].posPlayerScore, Color.White);
                         GameGlobals.DrawCenteredText(spriteBatch, fontInfo, GameGlobals.players[(int)Controllers.player3].Score.ToString(), GameGlobals.players[(int)Controllers.player3].posPlayerScoreText, GameGlobals.players[(int)Controllers.player3].colorPlayer);
-                        if (GameGlobals.players[(int)Controllers.player3].currentNum == 0)
+                        if (GameGlobals.players[(int)Controllers.player3].chipsLeft == 0)
                         {
                             spriteBatch.Draw(texWaitingAnimation, GameGlobals.players[(int)Controllers.player3].posPlayerInfoStart, GameGlobals.players[(int)Controllers.player3].frameRectangle, Color.White);
                             spriteBatch.DrawString(fontInfo, "waiting", GameGlobals.players[(int)Controllers.player3].posPlayerInfoText, GameGlobals.colorDefaultSelectedText);
@@ -382,7 +382,7 @@ namespace LanroTor
                         spriteBatch.Draw(GameGlobals.players[(int)Controllers.player4].picture, GameGlobals.players[(int)Controllers.player4].posPlayer, Color.White);
                         spriteBatch.Draw(texBackground, GameGlobals.players[(int)Controllers.player4].recPlayerInfoBackground, GameGlobals.colorBackground);
                         posTmpV2.X = GameGlobals.players[(int)Controllers.player4].recPlayerInfoBackground.X;
-                        posTmpV2.Y = GameGlobals.players[(int)Controllers.player4].recPlayerInfoBackground.Y + texBackground.Height / 2; for (int i = 0; i < GameGlobals.players[(int)Controllers.player4].currentNum; i++)
+                        posTmpV2.Y = GameGlobals.players[(int)Controllers.player4].recPlayerInfoBackground.Y + texBackground.Height / 2; for (int i = 0; i < GameGlobals.players[(int)Controllers.player4].chipsLeft; i++)
                         {
                             spriteBatch.Draw(texLightYellow, posTmpV2, Color.White);
                             posTmpV2.X += (texLightGreen.Width + 2);
@@ -397,7 +397,7 @@ namespace LanroTor
 
                         spriteBatch.Draw(texScoreBox, GameGlobals.players[(int)Controllers.player4].posPlayerScore, Color.White);
                         GameGlobals.DrawCenteredText(spriteBatch, fontInfo, GameGlobals.players[(int)Controllers.player4].Score.ToString(), GameGlobals.players[(int)Controllers.player4].posPlayerScoreText, GameGlobals.players[(int)Controllers.player4].colorPlayer);
-                        if (GameGlobals.players[(int)Controllers.player4].currentNum == 0)
+                        if (GameGlobals.players[(int)Controllers.player4].chipsLeft == 0)
                         {
                             spriteBatch.Draw(texWaitingAnimation, GameGlobals.players[(int)Controllers.player4].posPlayerInfoStart, GameGlobals.players[(int)Controllers.player4].frameRectangle, Color.White);
                             spriteBatch.DrawString(fontInfo, "waiting", GameGlobals.players[(int)Controllers.player4].posPlayerInfoText, GameGlobals.colorDefaultSelectedText);
@@ -425,7 +425,7 @@ namespace LanroTor
                         // chip.
                         for (int i = 0; i < GameGlobals.players.Count; i++)
                         {
-                            if (GameGlobals.players[i].currentNum > 0 && !GameGlobals.players[i].Eliminated)
+                            if (GameGlobals.players[i].chipsLeft > 0 && !GameGlobals.players[i].Eliminated)
                             {
                                 spriteBatch.Draw(texCursor, GameGlobals.players[i].posCursor, GameGlobals.players[i].colorPlayer);
                             }
@@ -570,7 +570,7 @@ namespace LanroTor
             // eliminated player in Elimination mode is marked done so the round skips them.
             for (int i = 0; i < GameGlobals.players.Count; i++)
             {
-                GameGlobals.players[i].currentNum = nChips;
+                GameGlobals.players[i].chipsLeft = nChips;
                 GameGlobals.players[i].nNodes = nNodes;
                 if (GameGlobals.players[i].Eliminated && GameGlobals.gameMode == GameEnums.GameType.Elimination)
                 {

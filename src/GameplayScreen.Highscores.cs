@@ -558,13 +558,13 @@ namespace LanroTor
                 HighscoreScreen highscoreScreen = new HighscoreScreen(tmpPlayer1index, tmpPlayer2index, tmpPlayer3index, tmpPlayer4index);
                 // The accepted handler does nothing, so closing the rank screen needs no further
                 // action here.
-                highscoreScreen.Accepted += new EventHandler<EventArgs>(tmpScreen_Accepted);
+                highscoreScreen.Accepted += new EventHandler<EventArgs>(highscoreScreen_Accepted);
                 this.ScreenManager.AddScreen(highscoreScreen);
             }
         }
         #endregion
 
-        private void tmpScreen_Accepted(object sender, EventArgs e)
+        private void highscoreScreen_Accepted(object sender, EventArgs e)
         {
             return;
         }

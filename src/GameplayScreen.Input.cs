@@ -68,23 +68,23 @@ namespace LanroTor
                             }
                             else // Player 0 controller is already selected
                             {
-                                // Is the XSI controller already selected?
+                                // Is controller 1 already selected?
                                 if (!selectedIndex.Contains(1))
                                 {
-                                    // No, so set the XSI controller
+                                    // No, so set it
                                     selectedIndex[i] = 1;
                                 }
-                                else // XSI controller is already selected
+                                else // Controller 1 is already selected
                                 {
-                                    // Is the XSI controller SAS video game already selected?
+                                    // Is controller 2 already selected?
                                     if (!selectedIndex.Contains(2))
                                     {
-                                        // No, so set the XSI SAS controller
+                                        // No, so set it
                                         selectedIndex[i] = 2;
                                     }
-                                    else if (!selectedIndex.Contains(3)) // XSI SAS controller is already selected
+                                    else if (!selectedIndex.Contains(3)) // Controller 2 is already selected
                                     {
-                                        // Set the player color selection
+                                        // Controller 3 is the last one left
                                         selectedIndex[i] = 3;
                                     }
                                 }                                
@@ -351,9 +351,9 @@ namespace LanroTor
                         else if (GameGlobals.currentGameState == GameEnums.GameState.Playing)
                         {
                             // A placement needs a human player with at least one move left.
-                            // currentNum is decremented below, so it never drops below 0 through
+                            // chipsLeft is decremented below, so it never drops below 0 through
                             // this path.
-                            if (!GameGlobals.players[i].IsBot && GameGlobals.players[i].currentNum > 0)
+                            if (!GameGlobals.players[i].IsBot && GameGlobals.players[i].chipsLeft > 0)
                             {
                                 // I am a player, it's my turn, and I have moves left
                                 if (!GameGlobals.players[i].done)
@@ -371,7 +371,7 @@ namespace LanroTor
                                                 // The move is spent, connections are cleared, and
                                                 // only then is the light changed. ChangeLight
                                                 // therefore starts from an empty connection state.
-                                                GameGlobals.players[i].currentNum -= 1;
+                                                GameGlobals.players[i].chipsLeft -= 1;
 
                                                 ClearConnections();
 
@@ -384,7 +384,7 @@ namespace LanroTor
                                             {
                                                 MusicManager.Play(GameGlobals.soundGreenClick);
 
-                                                GameGlobals.players[i].currentNum -= 1;
+                                                GameGlobals.players[i].chipsLeft -= 1;
 
                                                 ClearConnections();
 
@@ -397,7 +397,7 @@ namespace LanroTor
                                             {
                                                 MusicManager.Play(GameGlobals.soundRedClick);
 
-                                                GameGlobals.players[i].currentNum -= 1;
+                                                GameGlobals.players[i].chipsLeft -= 1;
 
                                                 ClearConnections();
 
@@ -410,7 +410,7 @@ namespace LanroTor
                                             {
                                                 MusicManager.Play(GameGlobals.soundYellowClick);
 
-                                                GameGlobals.players[i].currentNum -= 1;
+                                                GameGlobals.players[i].chipsLeft -= 1;
 
                                                 ClearConnections();
 

@@ -445,8 +445,8 @@ namespace LanroTor
                         {
                             GameGlobals.players[i].Update();
                             // A bot moves only while it is not eliminated, is not done and still
-                            // has a currentNum above zero.
-                            if (GameGlobals.players[i].IsBot && !(GameGlobals.players[i].Eliminated) && GameGlobals.players[i].currentNum > 0 && !(GameGlobals.players[i].done))
+                            // has chips left.
+                            if (GameGlobals.players[i].IsBot && !(GameGlobals.players[i].Eliminated) && GameGlobals.players[i].chipsLeft > 0 && !(GameGlobals.players[i].done))
                             {
                                 AIMove(i);
                             }

@@ -421,8 +421,8 @@ namespace LanroTor
                         default:
                             break;
                     }
-                    // currentNum is reduced by one for each move made.
-                    GameGlobals.players[playerIndex].currentNum = GameGlobals.players[playerIndex].currentNum - 1;
+                    // chipsLeft is reduced by one for each move made.
+                    GameGlobals.players[playerIndex].chipsLeft = GameGlobals.players[playerIndex].chipsLeft - 1;
                     // ClearConnections runs before ChangeLight so that the flood starts from a
                     // clean nodeConnections state.
                     this.ClearConnections();                    

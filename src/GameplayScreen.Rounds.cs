@@ -52,9 +52,9 @@ namespace LanroTor
             {
                 for (int i = 0; i < GameGlobals.players.Count; i++)
                 {
-                    // A player with currentNum 0 has no pieces left and can't move, even though
+                    // A player with chipsLeft 0 has no pieces left and can't move, even though
                     // spots remain.
-                    if (GameGlobals.players[i].currentNum == 0)
+                    if (GameGlobals.players[i].chipsLeft == 0)
                     {
                         GameGlobals.players[i].done = true;
                     }
@@ -74,7 +74,7 @@ namespace LanroTor
             CheckingForWinner = true;
 
             string strWinners = "HaXors";
-            string strLoosers = "LooZ3rs";
+            string strLosers = "LooZ3rs";
 
             int ihsPlayerIndex1 = -1;
             int ihsPlayerIndex2 = -1;
@@ -147,7 +147,7 @@ namespace LanroTor
                         // eliminated player shows at most 3.
                         if (GameGlobals.players[i].Strikes > 3)
                         {
-                            strLoosers += "\n" + GameGlobals.players[i].Name + " Eliminated";
+                            strLosers += "\n" + GameGlobals.players[i].Name + " Eliminated";
                             GameGlobals.players[i].Strikes = 3;
                             GameGlobals.players[i].Eliminated = true;
                             if (!GameGlobals.players[i].IsBot)
@@ -192,7 +192,7 @@ namespace LanroTor
                             {
                                 MusicManager.Play(GameGlobals.soundLost);
                             }
-                            strLoosers += "\n" + GameGlobals.players[i].Name;
+                            strLosers += "\n" + GameGlobals.players[i].Name;
                             
                         }
 
@@ -245,7 +245,7 @@ namespace LanroTor
             }        
             // The result box is added after any unlock or highscore screens. Closing it either way
             // runs mbAlert_Accepted, which ends the game or starts the next round.
-            MessageBoxScreen mbAlert = new MessageBoxScreen(strWinners+"\n\n"+strLoosers, "OK", "");
+            MessageBoxScreen mbAlert = new MessageBoxScreen(strWinners+"\n\n"+strLosers, "OK", "");
 
             mbAlert.Accepted += new EventHandler<EventArgs>(mbAlert_Accepted);
             mbAlert.Cancelled += new EventHandler<EventArgs>(mbAlert_Accepted);

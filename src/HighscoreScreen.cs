@@ -69,7 +69,7 @@ namespace LanroTor
         Vector2 posBText;
         Vector2 posHighscoreText;
         Vector2 posHighscoreTypeText;
-        Vector2 posHighscorListNameStart;
+        Vector2 posHighscoreListNameStart;
         Vector2 posHighscoreListScoreStart;
         Vector2 posLB;
         Vector2 posRB;
@@ -145,8 +145,8 @@ namespace LanroTor
 
             posHighscoreTypeText = new Vector2(posBackground.X + bgTexture.Width / 2, posBackground.Y + 30);
             posHighscoreText = new Vector2(posHighscoreTypeText.X, posHighscoreTypeText.Y + fontTitle.LineSpacing);
-            posHighscorListNameStart = new Vector2(posBackground.X + 40, posBackground.Y + 110);
-            posHighscoreListScoreStart = new Vector2(posBackground.X + 300, posHighscorListNameStart.Y);
+            posHighscoreListNameStart = new Vector2(posBackground.X + 40, posBackground.Y + 110);
+            posHighscoreListScoreStart = new Vector2(posBackground.X + 300, posHighscoreListNameStart.Y);
             // Puts the RB icon 40 pixels in from the right edge; it is sized using texLB, which
             // assumes both shoulder icons are the same width.
             posRB = new Vector2(posBackground.X + bgTexture.Width - 40 - texLB.Width, posHighscoreTypeText.Y - 16);
@@ -330,17 +330,17 @@ namespace LanroTor
             startNamePos = new Vector2(bgRect.X + 32, titlePosition.Y + font.LineSpacing);
             startScorePos = new Vector2(bgRect.X + bgRect.Width - font.MeasureString("2000").X - 32, startNamePos.Y);
 
-            Color replacedColor = new Color(255, 255, 255, TransitionAlpha);
+            Color whiteColor = new Color(255, 255, 255, TransitionAlpha);
             Color greenColor = new Color(0, 255, 0, TransitionAlpha);
             Color greenColor2 = new Color(0, 255, 0, TransitionAlpha);
-            Color greenColor3 = new Color(GameGlobals.colorDefaultSelectedText.R, GameGlobals.colorDefaultSelectedText.G, GameGlobals.colorDefaultSelectedText.B, TransitionAlpha);
+            Color selectedTextColor = new Color(GameGlobals.colorDefaultSelectedText.R, GameGlobals.colorDefaultSelectedText.G, GameGlobals.colorDefaultSelectedText.B, TransitionAlpha);
 
             spriteBatch.Begin();
-            spriteBatch.Draw(bgTexture, posBackground, replacedColor);
+            spriteBatch.Draw(bgTexture, posBackground, whiteColor);
             spriteBatch.Draw(texLB, posLB, greenColor2);
             spriteBatch.Draw(texRB, posRB, greenColor2);
 
-            posTempV2 = posHighscorListNameStart;
+            posTempV2 = posHighscoreListNameStart;
             posTempV2c = posHighscoreListScoreStart;
 
             int i;
@@ -353,13 +353,13 @@ namespace LanroTor
                     {
                         if ((i == selectedIndex || i == selectedIndex2 || i == selectedIndex3 || i == selectedIndex4) && GameGlobals.gameDifficulty == GameEnums.GameDifficulty.Survival)
                         {
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscores[i].PlayerName, posTempV2, replacedColor);
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscores[i].Score.ToString(), posTempV2c, replacedColor);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscores[i].PlayerName, posTempV2, whiteColor);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscores[i].Score.ToString(), posTempV2c, whiteColor);
                         }
                         else
                         {
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscores[i].PlayerName, posTempV2, greenColor3);
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscores[i].Score.ToString(), posTempV2c, greenColor3);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscores[i].PlayerName, posTempV2, selectedTextColor);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscores[i].Score.ToString(), posTempV2c, selectedTextColor);
                         }
 
                         posTempV2.Y += fontSmall.LineSpacing;
@@ -371,13 +371,13 @@ namespace LanroTor
                     {
                         if ((i == selectedIndex || i == selectedIndex2 || i == selectedIndex3 || i == selectedIndex4) && GameGlobals.gameDifficulty == GameEnums.GameDifficulty.Easy)
                         {
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresEasy[i].PlayerName, posTempV2, replacedColor);
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresEasy[i].Score.ToString(), posTempV2c, replacedColor);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresEasy[i].PlayerName, posTempV2, whiteColor);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresEasy[i].Score.ToString(), posTempV2c, whiteColor);
                         }
                         else
                         {
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresEasy[i].PlayerName, posTempV2, greenColor3);
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresEasy[i].Score.ToString(), posTempV2c, greenColor3);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresEasy[i].PlayerName, posTempV2, selectedTextColor);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresEasy[i].Score.ToString(), posTempV2c, selectedTextColor);
                         }
 
                         posTempV2.Y += fontSmall.LineSpacing;
@@ -389,13 +389,13 @@ namespace LanroTor
                     {
                         if ((i == selectedIndex || i == selectedIndex2 || i == selectedIndex3 || i == selectedIndex4) && GameGlobals.gameDifficulty == GameEnums.GameDifficulty.Medium)
                         {
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresMedium[i].PlayerName, posTempV2, replacedColor);
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresMedium[i].Score.ToString(), posTempV2c, replacedColor);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresMedium[i].PlayerName, posTempV2, whiteColor);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresMedium[i].Score.ToString(), posTempV2c, whiteColor);
                         }
                         else
                         {
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresMedium[i].PlayerName, posTempV2, greenColor3);
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresMedium[i].Score.ToString(), posTempV2c, greenColor3);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresMedium[i].PlayerName, posTempV2, selectedTextColor);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresMedium[i].Score.ToString(), posTempV2c, selectedTextColor);
                         }
 
                         posTempV2.Y += fontSmall.LineSpacing;
@@ -407,13 +407,13 @@ namespace LanroTor
                     {
                         if ((i == selectedIndex || i == selectedIndex2 || i == selectedIndex3 || i == selectedIndex4) && GameGlobals.gameDifficulty == GameEnums.GameDifficulty.Hard)
                         {
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresHard[i].PlayerName, posTempV2, replacedColor);
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresHard[i].Score.ToString(), posTempV2c, replacedColor);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresHard[i].PlayerName, posTempV2, whiteColor);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresHard[i].Score.ToString(), posTempV2c, whiteColor);
                         }
                         else
                         {
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresHard[i].PlayerName, posTempV2, greenColor3);
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresHard[i].Score.ToString(), posTempV2c, greenColor3);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresHard[i].PlayerName, posTempV2, selectedTextColor);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresHard[i].Score.ToString(), posTempV2c, selectedTextColor);
                         }
 
                         posTempV2.Y += fontSmall.LineSpacing;
@@ -425,13 +425,13 @@ namespace LanroTor
                     {
                         if ((i == selectedIndex || i == selectedIndex2 || i == selectedIndex3 || i == selectedIndex4) && GameGlobals.gameDifficulty == GameEnums.GameDifficulty.Expert)
                         {
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresExpert[i].PlayerName, posTempV2, replacedColor);
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresExpert[i].Score.ToString(), posTempV2c, replacedColor);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresExpert[i].PlayerName, posTempV2, whiteColor);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresExpert[i].Score.ToString(), posTempV2c, whiteColor);
                         }
                         else
                         {
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresExpert[i].PlayerName, posTempV2, greenColor3);
-                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresExpert[i].Score.ToString(), posTempV2c, greenColor3);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresExpert[i].PlayerName, posTempV2, selectedTextColor);
+                            spriteBatch.DrawString(fontSmall, GameGlobals.lstHighscoresExpert[i].Score.ToString(), posTempV2c, selectedTextColor);
                         }
 
                         posTempV2.Y += fontSmall.LineSpacing;
@@ -442,11 +442,11 @@ namespace LanroTor
 
             // Both titles are centred horizontally, with the difficulty name one title line above
             // the main heading.
-            GameGlobals.DrawCenteredText(spriteBatch, fontTitle, title, posHighscoreText, greenColor3);
-            GameGlobals.DrawCenteredText(spriteBatch, fontTitle, HighscoreTitle, posHighscoreTypeText, greenColor3);
+            GameGlobals.DrawCenteredText(spriteBatch, fontTitle, title, posHighscoreText, selectedTextColor);
+            GameGlobals.DrawCenteredText(spriteBatch, fontTitle, HighscoreTitle, posHighscoreTypeText, selectedTextColor);
 
-            spriteBatch.Draw(GameGlobals.texButtonB, rectBButton, replacedColor);
-            spriteBatch.DrawString(fontSmall, "Close", posBText, replacedColor);
+            spriteBatch.Draw(GameGlobals.texButtonB, rectBButton, whiteColor);
+            spriteBatch.DrawString(fontSmall, "Close", posBText, whiteColor);
             spriteBatch.End();
         }
         #endregion

@@ -57,7 +57,7 @@ namespace LanroTor
         internal PlayerColor playercolor;
         internal Color colorPlayer;
 
-        internal int currentNum = 0; // added on for the ever increaseing number of patterns
+        internal int chipsLeft = 0; // chips still to place this round
         internal int nNodes = 4; //counter for prevention of more than nNodes of RGBY being shown
 
         internal bool done = false; // if clicked all in row

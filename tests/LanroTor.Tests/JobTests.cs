@@ -131,7 +131,7 @@ namespace LanroTor.Tests
                 Assert.Equal(1, run.Seat(0).locX);
                 run.Play("Enter", "");
                 Assert.Equal(GameEnums.PlayerColor.Green, GameRun.Get<GameBoard[,]>(run.Gameplay, "gameboard")[1, 6].light);
-                Assert.Equal(0, run.Seat(0).currentNum);
+                Assert.Equal(0, run.Seat(0).chipsLeft);
 
                 run.Play("1000");
                 Assert.Contains("HaXors", run.Screen);
@@ -140,7 +140,7 @@ namespace LanroTor.Tests
 
                 run.Play("Enter", "30");
                 Assert.Equal(3, GameRun.Get<int>(run.Gameplay, "nNodes"));
-                Assert.All(GameGlobals.players, p => Assert.Equal(2, p.currentNum));
+                Assert.All(GameGlobals.players, p => Assert.Equal(2, p.chipsLeft));
             }
         }
 

@@ -147,7 +147,7 @@ namespace LanroTor.Tests
             Assert.Same(GameGlobals.texRubeX, run.Seat(1).picture);
             Assert.Equal(GameEnums.AIDifficulty.Expert, run.Seat(2).aiDifficulty);
             Assert.Equal(23, GameRun.Get<int>(game, "nNodes"));
-            Assert.All(GameGlobals.players, p => Assert.Equal(6, p.currentNum));
+            Assert.All(GameGlobals.players, p => Assert.Equal(6, p.chipsLeft));
         }
 
         [Fact]
