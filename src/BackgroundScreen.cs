@@ -107,7 +107,7 @@ namespace LanroTor
             rectShip = new Rectangle(800, 300, texShip.Width, texShip.Height);
             rectStarbase = new Rectangle(600,400, texStarbase.Width, texStarbase.Height);
             // Centred on a hardcoded 1280 width, which matches the back buffer set in Game1.
-            rectTitle = new Rectangle(1280 / 2 - texTitle.Width / 2, 72, texTitle.Width, texTitle.Height);
+            rectTitle = new Rectangle(1280 / 2 - texTitle.Width / 2, GameGlobals.safezoneY, texTitle.Width, texTitle.Height);
 
 
             // Starting draw positions; these differ from the rectangles above, and they are what
